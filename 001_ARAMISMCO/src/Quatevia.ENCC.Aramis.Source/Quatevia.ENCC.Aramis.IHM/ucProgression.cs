@@ -1,0 +1,12 @@
+using System.Windows.Forms;
+
+namespace Quatevia.ENCC.Aramis
+{
+    public partial class ucProgression : UserControl
+    {
+        public ucProgression()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Quatevia.ENCC.Aramis.DOMAINE
+{
+    public class Date_RUM
+    {        
+        public string Finess, NumSequentiel;        
+        public int NumOrdre;
+        public string DateEntreeUM, DateSortieUM;
+        
+        public override string ToString()
+        {
+            string retour = Finess + ";" + Convert.ToInt32(NumSequentiel) + ";" + NumOrdre.ToString() + ";" + DateEntreeUM + ";" + DateSortieUM;
+            return retour;
+        } 
+    }
+}

@@ -1,0 +1,14 @@
+namespace Quatevia.ENCC.Aramis.DOMAINE
+{
+    public class RecueilActesHTN
+    {
+        public string CodeActeInterne, LibelleCodeActe, NatureCotation;
+        public decimal Nb_Cotation;
+    
+        public override string ToString()
+        {
+            string retour =  CodeActeInterne.ToString() + ";" + LibelleCodeActe.ToString() + ";" + NatureCotation.ToString() + ";" + Nb_Cotation.ToString();           
+            return retour;
+        }
+    }
+}
