@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Quatevia.ENCC.AramisBase.Common;
 
 namespace Quatevia.ENCC.AramisBase.DAO.ADO
@@ -49,9 +50,17 @@ namespace Quatevia.ENCC.AramisBase.DAO.ADO
             foreach (ChampFormat champ in parametres.ChampFormat)
             {
                 SQLiteParameter p = CreerParametreSQL(champ);
+                p.ParameterName = NomDansRequete(cmd.CommandText, champ.Nom);
                 p.Value = champ.Valeur ?? DBNull.Value;
                 cmd.Parameters.Add(p);
             }
+        }
+
+        /// <summary>Le nom du paramètre tel qu'écrit dans la requête (la casse peut différer du nom du champ)</summary>
+        private static string NomDansRequete(string sql, string nom)
+        {
+            Match m = Regex.Match(sql, "@" + Regex.Escape(nom) + @"\b", RegexOptions.IgnoreCase);
+            return m.Success ? m.Value : "@" + nom;
         }
 
         public bool VerificationTableExist(string table)
@@ -161,7 +170,11 @@ namespace Quatevia.ENCC.AramisBase.DAO.ADO
                 using (SQLiteCommand cmd = Commande(sql))
                 {
                     foreach (ChampFormat champ in format.ChampFormat)
-                        cmd.Parameters.Add(CreerParametreSQL(champ));
+                    {
+                        SQLiteParameter p = CreerParametreSQL(champ);
+                        p.ParameterName = NomDansRequete(sql, champ.Nom);
+                        cmd.Parameters.Add(p);
+                    }
                     string ligne;
                     while ((ligne = fichier.ReadLine()) != null)
                     {
