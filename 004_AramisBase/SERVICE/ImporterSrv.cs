@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Quatevia.ENCC.AramisBase.Common;
+using Quatevia.ENCC.AramisBase.DOMAINE;
+
+namespace Quatevia.ENCC.AramisBase.SERVICE
+{
+    /// <summary>Imports du paramétrage ARCAnH et des archives PMSI</summary>
+    public class ImporterSrv
+    {
+        /// <summary>
+        /// Lit le fichier de paramétrage ARCAnH (lignes « CLE;valeurs », séparateur « ; ») :
+        /// FINESS;n° juridique;raison sociale — STATUT;DG ou OQN — PARTICIPATION;1 ou 0 —
+        /// GEO;n° FINESS géographique (une ligne par établissement géographique) — SA;numéro;nom;type (HOSP, SAC, UM, SAMTHorsLABO, FichierConsoSAMTLabo).
+        /// Remplit l'établissement en cours et la liste des SA.
+        /// </summary>
+        public bool ImportArcanH(string cheminFichier)
+        {
+            try
+            {
+                Etablissement etab = Etat.EtabEnCours ?? new Etablissement();
+                List<EtablissementGeo> listeGeo = new List<EtablissementGeo>();
+                List<SA> listeSA = new List<SA>();
+                string finess = null;
+                int numLigne = 0;
+                foreach (string ligne in File.ReadAllLines(cheminFichier, Encoding.UTF8))
+                {
+                    numLigne++;
+                    if (ligne.Trim().Length == 0)
+                        continue;
+                    string[] champs = ligne.Split(';');
+                    string ligneNettoyee = ligne;
+                    Utils.TransformationParametre(ref champs, ref ligneNettoyee);
+                    switch (champs[0].ToUpper())
+                    {
+                        case "FINESS":
+                            finess = champs[1];
+                            etab.RaisonSociale = champs.Length > 2 ? champs[2] : string.Empty;
+                            break;
+                        case "STATUT":
+                            etab.Statut = champs[1].ToUpper() == "DG" ? Statut.DG : Statut.eOqnCE;
+                            break;
+                        case "PARTICIPATION":
+                            etab.ParticipationEnc = champs[1] == "1";
+                            break;
+                        case "GEO":
+                            listeGeo.Add(etab.ObtenirEtabGeo(champs[1]) ?? new EtablissementGeo(champs[1]));
+                            break;
+                        case "SA":
+                            listeSA.Add(new SA { Numero = champs[1], Nom = champs[2], Type = (TypeSA)Enum.Parse(typeof(TypeSA), champs[3], true) });
+                            break;
+                        default:
+                            throw new FormatException("Ligne " + numLigne + " non reconnue : " + ligne);
+                    }
+                }
+                if (string.IsNullOrEmpty(finess) || listeGeo.Count == 0)
+                    throw new FormatException("Le fichier ne contient pas de ligne FINESS et GEO");
+                etab.FINESS = finess;
+                etab.ListEtabGeo = listeGeo;
+                etab.FichierParam = cheminFichier;
+                Etat.EtabEnCours = etab;
+                new SaSrv().EnregistrerListeSA(listeSA);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                throw new AramisException(ex, "Import du paramétrage ARCAnH");
+            }
+        }
+    }
+}
