@@ -118,7 +118,7 @@ namespace Quatevia.ENCC.AramisBase.DAO.ADO
                     {
                         List<object> ligne = new List<object>();
                         for (int i = 0; i < reader.FieldCount; i++)
-                            ligne.Add(reader.IsDBNull(i) ? null : reader.GetValue(i));
+                            ligne.Add(reader.GetValue(i));
                         lignes.Add(ligne);
                     }
                 }

@@ -4,8 +4,9 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
     public enum EnumEtape
     {
         ImportPMSIOuArcanH = 1,
+        /// <summary>Les archives PMSI peuvent être téléchargées dès que l'établissement est paramétré</summary>
+        TelechargementDonneesPMSI = ImportPMSIOuArcanH,
         ImportationDonneesPMSI = 2,
-        TelechargementDonneesPMSI = 3,
         IdentificationSejour = 4,
         Verification_Identif_Sej = IdentificationSejour,
         Correspondance_UM_SA = 5,

@@ -27,8 +27,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             switch (etape)
             {
                 case EnumEtape.ImportPMSIOuArcanH: rang = 0; break;
-                case EnumEtape.ImportationDonneesPMSI:
-                case EnumEtape.TelechargementDonneesPMSI: rang = 1; break;
+                case EnumEtape.ImportationDonneesPMSI: rang = 1; break;
                 case EnumEtape.IdentificationSejour: rang = 2; break;
                 case EnumEtape.Correspondance_UM_SA: rang = 3; break;
                 case EnumEtape.TransmissionBase:

@@ -39,8 +39,8 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             Etat.BaseEtab.CreationNouvelleTable(Requete.CREATION_TABLE_FICHIERIMPORT);
             foreach (List<object> l in Etat.BaseEtab.Selection(Requete.SELECT_FICHIERIMPORT))
             {
-                FichierImport f = new FichierImport(Convert.ToInt32(l[0]), (string)l[1]);
-                f.CheminFichier = (string)l[2];
+                FichierImport f = new FichierImport(Convert.ToInt32(l[0]), Convert.ToString(l[1]));
+                f.CheminFichier = Convert.ToString(l[2]);
                 f.AImporter = Convert.ToInt32(l[3]) == 1;
                 f.ImportOK = Convert.ToInt32(l[4]) == 1;
                 f.NbLignes = Convert.ToInt32(l[5]);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
@@ -8,7 +9,7 @@ using Quatevia.ENCC.AramisBase.DOMAINE;
 namespace Quatevia.ENCC.AramisBase.SERVICE
 {
     /// <summary>Imports du paramétrage ARCAnH et des archives PMSI</summary>
-    public class ImporterSrv
+    public partial class ImporterSrv
     {
         /// <summary>
         /// Lit le fichier de paramétrage ARCAnH (lignes « CLE;valeurs », séparateur « ; ») :
@@ -68,6 +69,28 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             {
                 throw new AramisException(ex, "Import du paramétrage ARCAnH");
             }
+        }
+
+        /// <summary>
+        /// Préfixe « dossier\FINESS.année.mois.horodatage. » de la paire d'archives (in.zip, out.zip) à importer :
+        /// hors période de test, l'archive validée par la plateforme (nomArchivePMSI) ; en période de test, la plus récente de l'année.
+        /// </summary>
+        public string RecupereFichierValiderEPmsi(string finessGeo, ref Periode periode, string signaturePmsi, string nomArchivePMSI, string repertoireArchives, string x)
+        {
+            string prefixe = null;
+            if (Directory.Exists(repertoireArchives))
+            {
+                if (periode.ModeTest)
+                    prefixe = Directory.GetFiles(repertoireArchives, finessGeo + "." + periode.Annee + ".*.in.zip")
+                        .Select(f => f.Substring(0, f.Length - "in.zip".Length))
+                        .Where(p => File.Exists(p + "out.zip"))
+                        .OrderBy(p => Path.GetFileName(p), StringComparer.Ordinal).LastOrDefault();
+                else
+                    prefixe = ArchiveValidee(finessGeo, signaturePmsi, nomArchivePMSI, repertoireArchives);
+            }
+            if (prefixe == null)
+                throw new AramisInfoException("Aucune archive PMSI (in.zip et out.zip) du FINESS " + finessGeo + " pour la période « " + periode + " » dans le dossier " + repertoireArchives);
+            return prefixe;
         }
     }
 }

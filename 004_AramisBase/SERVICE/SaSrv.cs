@@ -14,8 +14,8 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         {
             SA sa = new SA();
             sa.Id = Convert.ToInt32(l[0]);
-            sa.Numero = (string)l[1];
-            sa.Nom = (string)l[2];
+            sa.Numero = Convert.ToString(l[1]);
+            sa.Nom = Convert.ToString(l[2]);
             sa.Type = (TypeSA)Convert.ToInt32(l[3]);
             return sa;
         }
@@ -40,8 +40,8 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             if (lignes.Count == 0)
                 return null;
             SA sa = LireSA(lignes[0]);
-            sa.Finess_UM = (string)lignes[0][4];
-            sa.NumUm = (string)lignes[0][5];
+            sa.Finess_UM = Convert.ToString(lignes[0][4]);
+            sa.NumUm = Convert.ToString(lignes[0][5]);
             return sa;
         }
 
