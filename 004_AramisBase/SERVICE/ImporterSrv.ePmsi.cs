@@ -1,13 +1,54 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using Quatevia.ENCC.AramisBase.Common;
+using Quatevia.ENCC.AramisBase.DOMAINE;
+using Quatevia.ePmsiInfo;
 
 namespace Quatevia.ENCC.AramisBase.SERVICE
 {
     /// <summary>Echanges avec la plateforme ePMSI</summary>
     public partial class ImporterSrv
     {
+        /// <summary>
+        /// Demande à la plateforme la dernière archive transmise par chaque établissement géographique de l'établissement en cours
+        /// pour la période et renseigne NomArchivePMSI et SignaturePmsi (« » et « KO » si rien n'a été transmis).
+        /// Faux si la plateforme ne répond pas ou refuse la connexion.
+        /// </summary>
+        public bool ChargerInfoPMSI(Periode periode)
+        {
+            ParamInfoPMSI param = CreerParamInfoPMSI(periode, Etat.EtabEnCours.FINESS, Etat.EtabEnCours.Statut);
+            try
+            {
+                foreach (EtablissementGeo geo in Etat.EtabEnCours.ListEtabGeo)
+                {
+                    GetInfoPMSI info = ChargerInfoPMSI_Etablissement(geo.FinessGeo, param);
+                    geo.NomArchivePMSI = info.NomArchive;
+                    geo.SignaturePmsi = info.SignatureArchive;
+                }
+                return true;
+            }
+            catch (Exception ex) when (ex is WebException || ex is UriFormatException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>Paramètres de la demande : la période et la connexion enregistrée (ParamSrv)</summary>
+        public ParamInfoPMSI CreerParamInfoPMSI(Periode periode, string finess, Statut statut)
+        {
+            ParamSrv param = new ParamSrv();
+            return new ParamInfoPMSI { Url = param.UrlEPmsi, Login = param.Login, MotDePasse = param.MotDePasse,
+                Finess = finess, Statut = statut, Annee = periode.Annee, Periode = periode.Mois };
+        }
+
+        public GetInfoPMSI ChargerInfoPMSI_Etablissement(string finessGeo, ParamInfoPMSI param)
+        {
+            return new ClientEPmsi(param.Url, param.Login, param.MotDePasse).ObtenirInfoArchive(finessGeo, param.Annee, param.Periode);
+        }
+
         /// <summary>Signature d'une paire d'archives : SHA-1 (hexadécimal, majuscules) des octets de in.zip suivis de ceux de out.zip</summary>
         public static string CalculerSignatureArchive(string prefixe)
         {
