@@ -56,7 +56,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
 
         public Etape RecupererEtape(EnumEtape etape)
         {
-            bool accessible = Etat.EtabEnCours != null && Prerequis(etape).All(EstValide);
+            bool accessible = Prerequis(etape).All(EstValide);
             return new Etape(etape, accessible, EstValide(etape));
         }
 
