@@ -65,6 +65,7 @@ namespace Quatevia.ENCC.Aramis
         /// AccrocherEcran("Identification des séjours", () => new ucIdentificationSejour(), "Eléments liés à votre établissement", EnumEtape.IdentificationSejour);</summary>
         private void AccrocherEcrans()
         {
+            AccrocherEcran("Paramétrage", () => new ucParamEpop());
         }
 
         /// <summary>Accroche un écran, créé à la première ouverture, à l'entrée <paramref name="texte"/>
