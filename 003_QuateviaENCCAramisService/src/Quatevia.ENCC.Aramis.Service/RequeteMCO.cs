@@ -150,7 +150,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public const string CREATION_TABLE_CHARGES_COMMUN = "CREATE TABLE IF NOT EXISTS {0} (Identifiant INTEGER, Finess varchar(9), IdSejour varchar(20), NumSequentiel varchar(10), NumAdmin varchar(20), TypeDepense INTEGER, Montant NUMERIC, Date varchar(8), CodeUCD INTEGER, numSA varchar(20))";
         public const string INSERTION_CHARGES_COMMUN = "INSERT INTO {0} (Identifiant, Finess, IdSejour, NumSequentiel, NumAdmin, TypeDepense, Montant, Date, CodeUCD, numSA) VALUES (@Identifiant, @Finess, @IdSejour, @NumSequentiel, @NumAdmin, @TypeDepense, @Montant, @Date, @CodeUCD, @numSA)";
         public const string CREATION_INDEX_CHARGES_COMMUN = CREATION_INDEX_CONSO_COMMUN;
-        public const string DELETE_LISSAGE_CHARGES = "DELETE FROM LISSAGE_CHARGES WHERE Identifiant = {0}";
+        public const string DELETE_CHARGES_COMMUN = "DELETE FROM {0} WHERE Identifiant = {1}";
         public const string SELECT_EXPORT_Tous_DOUBLON_LISSAGE_CHARGES = "SELECT d.Finess, d.NumSejour, d.NumAdmin, d.NumSequentiel, l.TypeDepense, l.Montant, l.Date, l.CodeUCD, l.numSA FROM LISSAGE_CHARGES l INNER JOIN SEJOURDOUBLON d ON d.Finess = l.Finess AND d.NumAdmin = l.NumAdmin WHERE l.Identifiant = {0}";
 
         // Fichier 10 : informations sur le programme
