@@ -226,10 +226,10 @@ namespace Quatevia.ENCC.Aramis.Service
                     {
                         if (ligneNumero == 1 && GererMultiFichiers)
                         {
-                            AjouterErreurDsControl(ref _dsControl, "CG001", Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligne, true, -1);
+                            AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligne, true, -1);
                             return true;
                         }
-                        AjouterErreurDsControl(ref _dsControl, "CG001", Controle.LIB_CG001, ligne, true, ligneNumero);
+                        AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligne, true, ligneNumero);
                         continue;
                     }
 
@@ -238,13 +238,13 @@ namespace Quatevia.ENCC.Aramis.Service
                     #region " controle taille fichier"
                     if (Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu)
                     {
-                        AjouterErreurDsControl(ref _dsControl, "CG002", Controle.LIB_CG002, ligne, true, ligneNumero); // nbre colonnes attendue
+                        AjouterErreurDsControl(ref _dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligne, true, ligneNumero); // nbre colonnes attendue
                         ligneErreur = true;
                     }
 
                     if (!Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu && param.Length != nbChampAttendu - 1)
                     {
-                        AjouterErreurDsControl(ref _dsControl, "CG002", Controle.LIB_CG002, ligne, true, ligneNumero); // nbre colonnes attendue
+                        AjouterErreurDsControl(ref _dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligne, true, ligneNumero); // nbre colonnes attendue
                         ligneErreur = true;
                     }
 
@@ -267,7 +267,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         if (param.Length == nbChampAttendu && !Etat.EtabEnCours.EstFinessGere(param[idxfinSession]))
                         {
                             AjouterErreurDsControl(ref _dsControl, "CG008",
-                                        Controle.LIB_CG008, ligne, true, ligneNumero); //finess non autorisé
+                                        Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG008, ligne, true, ligneNumero); //finess non autorisé
                             ligneErreur = true;
                         }
 
@@ -283,12 +283,12 @@ namespace Quatevia.ENCC.Aramis.Service
                             if (Etat.EtabEnCours.AvecEtabDialyseSansSejour)
                             {
                                 AjouterErreurDsControl(ref _dsControl, "CG006",
-                                    Controle.LIB_CG006_DIALYSE, ligne, true, ligneNumero);//identité de séjour vide
+                                    Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006_DIALYSE, ligne, true, ligneNumero);//identité de séjour vide
                             }
                             else
                             {
                                 AjouterErreurDsControl(ref _dsControl, "CG006",
-                                    Controle.LIB_CG006, ligne, true, ligneNumero);//identité de séjour vide
+                                    Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006, ligne, true, ligneNumero);//identité de séjour vide
                             }
 
                             ligneErreur = true;
@@ -322,7 +322,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 || param[idxnbacte].Contains(",") || param[idxhtn].Contains(","))
                             {
                                 AjouterErreurDsControl(ref _dsControl, "CG004",
-                                            Controle.LIB_CG004, ligne, true, ligneNumero);//format numérique
+                                            Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG004, ligne, true, ligneNumero);//format numérique
                                 ligneErreur = true;
                             }
                             else

@@ -191,11 +191,11 @@ namespace Quatevia.ENCC.Aramis.Service
                         if (compteurligne == 1 && this.GererMultiFichiers)
                         {
                             //on ne rajoute pas le nom de la ligne non traitée car tous fichier non traité on généré une erreur CG001
-                            AjouterErreurDsControl(ref _dsControl, "CG001", Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligneencours, true, -1);
+                            AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligneencours, true, -1);
                             return true;
                         }
                         else
-                            AjouterErreurDsControl(ref _dsControl, "CG001", Controle.LIB_CG001, ligneencours, true, compteurligne);
+                            AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligneencours, true, compteurligne);
                     }
                     else
                     {
@@ -205,7 +205,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         if ((Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet)
                         || (!Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet && param.Length != resultLigneDataSet - 1))
                         {
-                            AjouterErreurDsControl(ref _dsControl, "CG002", Controle.LIB_CG002, ligneencours, true, compteurligne);
+                            AjouterErreurDsControl(ref _dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligneencours, true, compteurligne);
                             _erreurbloquante = true;
                         }
 
@@ -226,7 +226,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             {
                                 if (!Etat.EtabEnCours.EstFinessGere(param[idxIDFINESS]))
                                 {
-                                    AjouterErreurDsControl(ref _dsControl, "CG008", Controle.LIB_CG008, ligneencours, true, compteurligne);
+                                    AjouterErreurDsControl(ref _dsControl, "CG008", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG008, ligneencours, true, compteurligne);
                                     _erreurbloquante = true;
                                 }
                             }
@@ -240,9 +240,9 @@ namespace Quatevia.ENCC.Aramis.Service
                             if (!controlChampNonNull(param[idxIDSEJOUR]))
                             {
                                 if (Etat.EtabEnCours.AvecEtabDialyseSansSejour)
-                                    AjouterErreurDsControl(ref _dsControl, "CG006", Controle.LIB_CG006_DIALYSE, ligneencours, true, compteurligne);
+                                    AjouterErreurDsControl(ref _dsControl, "CG006", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006_DIALYSE, ligneencours, true, compteurligne);
                                 else
-                                    AjouterErreurDsControl(ref _dsControl, "CG006", Controle.LIB_CG006, ligneencours, true, compteurligne);
+                                    AjouterErreurDsControl(ref _dsControl, "CG006", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006, ligneencours, true, compteurligne);
                                 _erreurbloquante = true;
                             }
                             else
@@ -263,7 +263,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else if (param[idxNB_OMEGA].Contains(","))
                             {
-                                AjouterErreurDsControl(ref _dsControl, "CG004", Controle.LIB_CG004, ligneencours, true, compteurligne);
+                                AjouterErreurDsControl(ref _dsControl, "CG004", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG004, ligneencours, true, compteurligne);
                                 _erreurbloquante = true;
                             }
                             else

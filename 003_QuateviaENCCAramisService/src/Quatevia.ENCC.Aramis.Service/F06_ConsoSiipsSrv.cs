@@ -7,14 +7,9 @@ using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
-using Quatevia.ENCC.Aramis.SERVICE.VerPMSI;
-using Quatevia.ENCC.Aramis.DAO.PG.ADO;
-using Quatevia.ENCC.AramisBase.SERVICE.Bibliotheque;
 using System.Text.RegularExpressions;
 
 using System.Data.SQLite;
-using Quatevia.ENCC.AramisBase.SERVICE.Articulation;
-using VerPMSISRV;
 
 namespace Quatevia.ENCC.Aramis.Service
 {
@@ -162,11 +157,11 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (_typeImport == VerPMSISRV.TypeImportUMSAC.FichierPatient)
                 {
-                    requete = Etat.BaseEtab.Selection(string.Format(DAO.PG.ADO.RequeteMCO.SELECT_DUREE_HORSEANCES_PAR_RUM_SA, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
+                    requete = Etat.BaseEtab.Selection(string.Format(RequeteMCO.SELECT_DUREE_HORSEANCES_PAR_RUM_SA, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
                 }
                 else
                 {
-                    requete = Etat.BaseEtab.Selection(string.Format(DAO.PG.ADO.RequeteMCO.SELECT_DUREE_HORSEANCES_PAR_RUM_UM, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
+                    requete = Etat.BaseEtab.Selection(string.Format(RequeteMCO.SELECT_DUREE_HORSEANCES_PAR_RUM_UM, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
                 }
                 foreach (var ligne in requete)
                 {
@@ -192,11 +187,11 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (_typeImport == VerPMSISRV.TypeImportUMSAC.FichierPatient)
                 {
-                    requete = Etat.BaseEtab.Selection(string.Format(DAO.PG.ADO.RequeteMCO.SELECT_DUREE_SEANCES_PAR_RUM_SA, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
+                    requete = Etat.BaseEtab.Selection(string.Format(RequeteMCO.SELECT_DUREE_SEANCES_PAR_RUM_SA, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
                 }
                 else
                 {
-                    requete = Etat.BaseEtab.Selection(string.Format(DAO.PG.ADO.RequeteMCO.SELECT_DUREE_SEANCES_PAR_RUM_UM, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
+                    requete = Etat.BaseEtab.Selection(string.Format(RequeteMCO.SELECT_DUREE_SEANCES_PAR_RUM_UM, TRASrv.RecupererChampIdSejour(Etat.EtabEnCours.IdentSej)));
                 }
                 foreach (var ligne in requete)
                 {
@@ -221,11 +216,11 @@ namespace Quatevia.ENCC.Aramis.Service
                 List<List<object>> requete = new List<List<object>>();
                 if (_typeImport == VerPMSISRV.TypeImportUMSAC.FichierPatient)
                 {
-                    requete = Etat.BaseEtab.Selection(DAO.PG.ADO.RequeteMCO.SELECT_RUM_DSP_FINESS);
+                    requete = Etat.BaseEtab.Selection(RequeteMCO.SELECT_RUM_DSP_FINESS);
                 }
                 else
                 {
-                    requete = Etat.BaseEtab.Selection(DAO.PG.ADO.RequeteMCO.SELECT_RUM_RSS_FINESS);
+                    requete = Etat.BaseEtab.Selection(RequeteMCO.SELECT_RUM_RSS_FINESS);
                 }
                 foreach (var ligne in requete)
                 {
@@ -249,11 +244,11 @@ namespace Quatevia.ENCC.Aramis.Service
                 List<List<object>> requete = new List<List<object>>();
                 if (_typeImport == VerPMSISRV.TypeImportUMSAC.FichierPatient)
                 {
-                    requete = Etat.BaseEtab.Selection(DAO.PG.ADO.RequeteMCO.SELECT_SA_DSP_FINESS);
+                    requete = Etat.BaseEtab.Selection(RequeteMCO.SELECT_SA_DSP_FINESS);
                 }
                 else
                 {
-                    requete = Etat.BaseEtab.Selection(DAO.PG.ADO.RequeteMCO.SELECT_UM_RSS_FINESS);
+                    requete = Etat.BaseEtab.Selection(RequeteMCO.SELECT_UM_RSS_FINESS);
                 }
                 foreach (var ligne in requete)
                 {
@@ -327,12 +322,12 @@ namespace Quatevia.ENCC.Aramis.Service
                             if (nbLigneFichReelTrt == 1 && GererMultiFichiers)
                             {
                                 AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG001,
-                                    Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligne, true, -1);
+                                    Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001 + " - Fichier non traité " + NomFichierImportEnCours.Name, ligne, true, -1);
                                 return true;
                             }
 
                             AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG001,
-                                   Controle.LIB_CG001, ligne, true, nbLigneFichReelTrt);
+                                   Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligne, true, nbLigneFichReelTrt);
                         }
                         else
                         {
@@ -342,7 +337,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 || (!Etat.EtabEnCours.EstMultiFiness && (LaLigne.Length != nbChampControl && LaLigne.Length != nbChampControl - 1)))
                             {
                                 AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG002,
-                                    Controle.LIB_CG002, ligne, true, nbLigneFichReelTrt);
+                                    Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligne, true, nbLigneFichReelTrt);
                                 erreurLigne = true;
                             }
 
@@ -357,7 +352,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 if (LaLigne.Length == nbChampControl && !Etat.EtabEnCours.EstFinessGere(LaLigne[iFiness]))
                                 {
                                     AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG008,
-                                             Controle.LIB_CG008, ligne, true, nbLigneFichReelTrt);
+                                             Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG008, ligne, true, nbLigneFichReelTrt);
                                     erreurLigne = true;
                                 }
 
@@ -374,12 +369,12 @@ namespace Quatevia.ENCC.Aramis.Service
                                     if (Etat.EtabEnCours.AvecEtabDialyseSansSejour)
                                     {
                                         AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG006,
-                                            Controle.LIB_CG006_DIALYSE, ligne, true, nbLigneFichReelTrt);
+                                            Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006_DIALYSE, ligne, true, nbLigneFichReelTrt);
                                     }
                                     else
                                     {
                                         AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG006,
-                                            Controle.LIB_CG006, ligne, true, nbLigneFichReelTrt);
+                                            Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG006, ligne, true, nbLigneFichReelTrt);
                                     }
                                     erreurLigne = true;
                                 }
@@ -649,7 +644,7 @@ namespace Quatevia.ENCC.Aramis.Service
                      ;
 
                     if (!Etat.BaseEtab.Insertion(sql))
-                        throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, DAO.PG.ADO.RequeteMCO.INSERTION_CONSO_SIIPS));
+                        throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_CONSO_SIIPS));
                 }
                 Etat.BaseEtab.ValiderTransaction();
                 CreationIndexTableCommun();
@@ -676,7 +671,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     Etat.BaseEtab.DropTable(string.Format(Requete.DROP_TABLE, RequeteMCO.TABLE_CONSO_SIIPS));
                 }
                 if (!Etat.BaseEtab.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_CONSO_SIIPS))
-                    throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, DAO.PG.ADO.RequeteMCO.TABLE_CONSO_SIIPS));
+                    throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_CONSO_SIIPS));
             }
             catch (Exception e)
             {

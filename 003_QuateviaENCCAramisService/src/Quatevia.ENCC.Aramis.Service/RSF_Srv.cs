@@ -8,6 +8,7 @@ using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 //***********************************************************************
 // Assembly         : Quatevia.ENCC.Aramis.Service
 //***********************************************************************

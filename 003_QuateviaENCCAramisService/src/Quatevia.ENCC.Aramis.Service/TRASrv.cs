@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using Quatevia.ENCC.AramisBase.DOMAINE;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.Aramis.DOMAINE;
 

@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Quatevia.ENCC.AramisBase.DOMAINE;
-using Quatevia.ENCC.Aramis.DOMAINE.PMSI.V10;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
-using Quatevia.ENCC.AramisBase.COMMUN;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using System.Xml.Serialization;
 using Quatevia.ENCC.AramisBase.Common;
-using Quatevia.ENCC.AramisBase.DOMAINE.UMSAC.V2010;
 using System.Xml.Schema;
 using System.Resources;
-using Quatevia.ENCC.AramisBase.Properties;
 using System.Windows.Forms;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using System.Data.SQLite;

@@ -8,10 +8,7 @@ using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.Aramis.DOMAINE;
 
-using DaoFactory = Quatevia.ENCC.AramisBase.SERVICE.DaoFactory;
-using BaseEtab = Quatevia.ENCC.AramisBase.SERVICE.Etat.BaseEtab;
-using InfoImport = Quatevia.ENCC.AramisBase.SERVICE.Etat.InfoImport;
-using EtabEnCours = Quatevia.ENCC.AramisBase.SERVICE.Etat.EtabEnCours;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 
 
 namespace Quatevia.ENCC.Aramis.Service

@@ -1,11 +1,10 @@
 using System;
 using System.Text;
 
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.Common;
-using Quatevia.ENCC.AramisBase.Tools;
 using System.IO;
 using System.Data.SQLite;
 namespace Quatevia.ENCC.Aramis.Service

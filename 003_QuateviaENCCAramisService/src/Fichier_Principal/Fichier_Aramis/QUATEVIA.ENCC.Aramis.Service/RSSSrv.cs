@@ -5,12 +5,11 @@ using System.IO;
 using System.Windows.Forms;
 using System.Data.SQLite;
 
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.Common;
-using Quatevia.ENCC.AramisBase.Tools;
 
 namespace Quatevia.ENCC.Aramis.Service
 {
@@ -77,7 +76,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     
                 }
                 if (!BaseEtab.Insertion(RequeteMCO.INSERTION_RSS, lstObjetxInsert))
-                    throw new Exception(string.Format(Common.Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_RSS));
+                    throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_RSS));
                 
 
                 BaseEtab.ValiderTransaction();
@@ -404,7 +403,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (!BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSS))
                 {
                     if (!BaseEtab.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_RSS))
-                        throw new Exception(string.Format(Common.Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSS));
+                        throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSS));
                 }
             }
             catch (Exception e)
@@ -441,7 +440,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSS))
                 {
                     if (!BaseEtab.ExecuterRequete(RequeteMCO.CREATION_INDEX_TABLE_RSS))
-                        throw new Exception(string.Format(Common.Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSS));
+                        throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSS));
                 }
 
             }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Quatevia.ENCC.AramisBase.DOMAINE;
@@ -22,7 +22,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (!BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSA_UM))
                 {
                     if (!BaseEtab.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_RSA_UM))
-                        throw new Exception(string.Format(Common.Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
+                        throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
                 }
             }
             catch (Exception e)
@@ -59,11 +59,11 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSA_UM))
                 {
                     if (!BaseEtab.DropTable(string.Format(Requete.DROP_TABLE, RequeteMCO.TABLE_RSA_UM)))
-                        throw new Exception(string.Format(Common.Message.ERREUR_DROP_TABLE, RequeteMCO.TABLE_RSA_UM));
+                        throw new Exception(string.Format(Message.ERREUR_DROP_TABLE, RequeteMCO.TABLE_RSA_UM));
                 }
 
                 if (!BaseEtab.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_RSA_UM))
-                    throw new Exception(string.Format(Common.Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
+                    throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
             }
             catch (Exception e)
             {
@@ -81,7 +81,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 if (BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSA_UM))
                 {
                     if (!BaseEtab.ExecuterRequete(RequeteMCO.CREATION_INDEX_TABLE_RSA_UM))
-                        throw new Exception(string.Format(Common.Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
+                        throw new Exception(string.Format(Message.ERREUR_CREATION_TABLE, RequeteMCO.TABLE_RSA_UM));
                 }
 
             }
@@ -137,7 +137,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     strEnregistrementUM = "INSERT INTO RSA_UM (Finess, NumSequentiel, NumOrdre, DSP, TYP_AUT, NumSejour) values ('" + EchapperSql(strFiness) + "', '" + EchapperSql(strNumSequentiel) + "', " + (inb + 1).ToString() + ", " + intNUMERODERUBRIQUE + ", '" + EchapperSql(strCMDUM) + "',(Select distinct NumSejour from TRA where TRA.NumSequentiel = '" + EchapperSql(strNumSequentiel) + "' and TRA.Finess = '" + EchapperSql(strFiness) + "'));";
 
                     if (!Quatevia.ENCC.AramisBase.SERVICE.Etat.BaseEtab.Insertion(strEnregistrementUM))
-                        throw new Exception(string.Format(Common.Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_RSA_UM));
+                        throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_RSA_UM));
                 }
             }
             catch (Exception e)

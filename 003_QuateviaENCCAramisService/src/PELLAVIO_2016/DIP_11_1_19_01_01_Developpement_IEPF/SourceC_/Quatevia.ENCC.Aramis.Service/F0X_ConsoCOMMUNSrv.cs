@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using Quatevia.ENCC.Common.Fonction;
-using Quatevia.ENCC.Common.Fonction.Entite;
 
-using Quatevia.ENCC.Aramis.Common;
 using Quatevia.ENCC.Aramis.DOMAINE;
 
 
-using Quatevia.ENCC.Aramis.DAO;
 
 using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;

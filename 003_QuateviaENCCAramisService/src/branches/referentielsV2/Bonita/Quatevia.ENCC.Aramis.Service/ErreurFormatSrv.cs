@@ -6,7 +6,7 @@ using System.Configuration;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Quatevia.ENCC.Aramis.DOMAINE;
 using Quatevia.ENCC.AramisBase.Common;
-using Quatevia.ENCC.AramisBase.SERVICE.Etat;
+using static Quatevia.ENCC.AramisBase.SERVICE.Etat;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 
 namespace Quatevia.ENCC.Aramis.Service
