@@ -9,12 +9,15 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         /// <summary>Met à jour l'établissement géographique de même FINESS et enregistre l'établissement</summary>
         public void MAJEtablissementGeo(EtablissementGeo etabGeo)
         {
-            List<EtablissementGeo> liste = Etat.EtabEnCours.ListEtabGeo;
-            int index = liste.FindIndex(g => g.FinessGeo == etabGeo.FinessGeo);
-            if (index >= 0)
-                liste[index] = etabGeo;
+            EtablissementGeo existant = Etat.EtabEnCours.ObtenirEtabGeo(etabGeo.FinessGeo);
+            if (existant == null)
+                Etat.EtabEnCours.ListEtabGeo.Add(etabGeo);
             else
-                liste.Add(etabGeo);
+            {
+                existant.SignaturePmsi = etabGeo.SignaturePmsi;
+                existant.NomArchivePMSI = etabGeo.NomArchivePMSI;
+                existant.EstDialyseSansSejour = etabGeo.EstDialyseSansSejour;
+            }
             new EtablissementSrv().Enregistrer(Etat.EtabEnCours);
         }
 

@@ -81,6 +81,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         {
             Etat.BaseEtab.CreationNouvelleTable(Requete.CREATION_TABLE_ETAPE);
             Etat.BaseEtab.ExecuterRequete(Requete.INSERTION_ETAPE, Parametres(etape.NumEtape, etape.Valide));
+            IHM.TreeViewMenu.GetInstance().GererAffichageMenu();
         }
 
         /// <summary>Dévalide l'étape d'import et toutes celles qui en dépendent</summary>

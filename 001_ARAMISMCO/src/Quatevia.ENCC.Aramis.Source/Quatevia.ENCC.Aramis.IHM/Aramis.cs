@@ -43,7 +43,7 @@ namespace Quatevia.ENCC.Aramis
             this.Controls.Add(this.tvMenu);
             this.Controls.Add(this.ucProgressionEtape);
             this.Text = "ARAMIS MCO " + Etat.ANNEE_EN_COURS;
-            this.Size = new Size(1100, 750);
+            this.Size = new Size(1200, 850);
             this.StartPosition = FormStartPosition.CenterScreen;
             this.tvMenu.BeforeSelect += (s, e) => e.Cancel = e.Node.ForeColor == Color.Gray;
             this.tvMenu.AfterSelect += this.tvMenu_AfterSelect;
@@ -56,6 +56,7 @@ namespace Quatevia.ENCC.Aramis
                 treeViewMenu.AjouterNoeud(this.tvMenu.Nodes, ligne, _etapesMenu.TryGetValue(ligne, out etape) ? etape : (EnumEtape?)null);
             }
             this.AccrocherEcrans();
+            Etat.EtabEnCours = new EtablissementSrv().RecupererEtabEnCours();
             treeViewMenu.GererAffichageMenu();
             this.tvMenu.ExpandAll();
         }
@@ -66,6 +67,8 @@ namespace Quatevia.ENCC.Aramis
         private void AccrocherEcrans()
         {
             AccrocherEcran("Paramétrage", () => new ucParamEpop());
+            AccrocherEcran("Import des données ARCANH", () => new ucImportArcanh());
+            AccrocherEcran("Import des données PMSI", () => new ucImportationEPmsi());
         }
 
         /// <summary>Accroche un écran, créé à la première ouverture, à l'entrée <paramref name="texte"/>
@@ -86,7 +89,6 @@ namespace Quatevia.ENCC.Aramis
             UserControl ecran = e.Node.Tag as UserControl;
             if (ecran != null)
             {
-                ecran.Dock = DockStyle.Fill;
                 this.pnlEcran.Controls.Add(ecran);
             }
         }
