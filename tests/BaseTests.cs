@@ -13,6 +13,8 @@ namespace Quatevia.ENCC.Aramis.Tests
     {
         public static Etablissement Nouveau(string finess, params string[] finessGeo)
         {
+            if (Etat.EtabEnCours != null)
+                Etat.BaseEtab.Fermer();
             Etat.EtabEnCours = null;
             if (Directory.Exists(Etat.RepertoireDonnees + finess))
                 Directory.Delete(Etat.RepertoireDonnees + finess, true);

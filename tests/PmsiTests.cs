@@ -111,7 +111,7 @@ namespace Quatevia.ENCC.Aramis.Tests
         [Fact]
         public void ImportPmsiEtSesTroisControles()
         {
-            EtabTest.Nouveau("030000001", "030000002");
+            EtabTest.Nouveau("040000001", "040000002");
             var sejours = new[] {
                 PmsiTest.Sej("1", "S0001", "ADM1", "U1,01012016,05012016,4", "U2,05012016,07012016,2"),
                 PmsiTest.Sej("2", "S0002", "ADM2", "U1,02012016,04012016,2"),
