@@ -122,7 +122,7 @@ namespace Quatevia.ENCC.Aramis
                 Cursor.Current = Cursors.WaitCursor;
 
                 ControleDoublonSrv srvControleDoublon = new ControleDoublonSrv();
-                List<int> listDoublon = srvControleDoublon.RecupererTousLesDoublonsRSS();
+                var listDoublon = srvControleDoublon.RecupererTousLesDoublonsRSS();
 
                 // Pas de possibilité de choisir le N° AdmSej
                 if (listDoublon.Count > 0)
