@@ -31,6 +31,8 @@ namespace Quatevia.ENCC.AramisBase.IHM
         public ucImportFichier()
         {
             Size = new Size(660, 80);
+            // Pas de mise à l'échelle par l'écran hôte : sous Mono, un bouton ancré à droite et masqué pendant celle-ci reste mal placé
+            AutoScaleMode = AutoScaleMode.None;
             Controls.AddRange(new Control[] { lblTitre, txtChemin, btnParcourir, btnEnregistrer, btnAnnuler, lblResultat, lkbRapport });
             btnParcourir.Click += delegate { ChoisirChemin(); };
             btnEnregistrer.Click += delegate { GererImportFichier(); };
