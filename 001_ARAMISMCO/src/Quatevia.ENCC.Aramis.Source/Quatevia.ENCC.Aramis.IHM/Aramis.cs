@@ -6,6 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Forms;
+using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.IHM;
 using Quatevia.ENCC.AramisBase.SERVICE;
@@ -69,6 +70,25 @@ namespace Quatevia.ENCC.Aramis
             AccrocherEcran("Paramétrage", () => new ucParamEpop());
             AccrocherEcran("Import des données ARCANH", () => new ucImportArcanh());
             AccrocherEcran("Import des données PMSI", () => new ucImportationEPmsi());
+            AccrocherEcran("Charges directement affectées au séjour", () => new ucChargeSej(), "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
+            AccrocherEcran("Informations sur le programme (fichier 10)", EcranFichier10, "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
+        }
+
+        /// <summary>Import du fichier 10, contrôlé par F0X_FichiersAnnexesSrv.ControleAnnexe</summary>
+        private UserControl EcranFichier10()
+        {
+            ucImportFichier ecran = new ucImportFichier { TitreFichier = "Fichier 10 : Informations sur le programme", TitreRapport = "Résultat de l'import du fichier 10",
+                EtapeEnCours = EnumEtape.eImportFichierCharge, FichierObligatoire = false, GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness,
+                FicImport = new FichierImportSrv().RecupererFichierImportParId(10), NomFichierHtml = new FileInfo(Etat.EtabEnCours.CheminFichiers + "ErreurInfoProg.html") };
+            ecran.NomFichierExportCSV = new FileInfo(ecran.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+            ecran.CheminTextBox = ecran.FicImport.CheminFichier;
+            ecran.MethodeImport = () =>
+            {
+                F0X_FichiersAnnexesSrv srv = new F0X_FichiersAnnexesSrv();
+                ecran.DsControle = srv.ControleAnnexe(ecran.CheminTextBox);
+                srv.GenererCSVStandard(ecran.DsControle, ecran.NomFichierExportCSV.FullName);
+            };
+            return ecran;
         }
 
         /// <summary>Accroche un écran, créé à la première ouverture, à l'entrée <paramref name="texte"/>
