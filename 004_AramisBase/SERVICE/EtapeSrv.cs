@@ -15,8 +15,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
             { EnumEtape.ImportationDonneesPMSI, "Import des données PMSI" },
             { EnumEtape.IdentificationSejour, "Identification des séjours" },
             { EnumEtape.Correspondance_UM_SA, "Correspondance UM-SA" },
-            { EnumEtape.CONSOMMATIONUO, "Consommation d'UO" },
-            { EnumEtape.eImportFichierCharge, "Charges directement affectées au séjour" },
+            { EnumEtape.Fic1_Entree, "Import sans erreur bloquante des fichiers de l'établissement (consommations d'UO, charges)" },
         };
 
         /// <summary>Etapes à valider avant l'étape donnée, dans l'ordre du menu</summary>
