@@ -46,8 +46,10 @@ namespace Quatevia.ENCC.Aramis.Service
             nomFicDetailErreurs = "ErreurRecueilActesHTN.csv";
             VerifierFichierDetailErreurOuvert(_nomRepFichiers + nomFicDetailErreurs);
             RepertoireVide(nomfichier);
+            _srvactes.Enregistrer(); // liste des actes HTN obsolètes livrée avec le programme
             try
             {
+                _lstActesHTNObso = new List<RecueilActesHTN>();
                 Nbligne = 0;
                 if (Etat.EtabEnCours.EstMultiFiness)
                 {

@@ -107,6 +107,9 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 MethodeImport();
                 if (_dsControle != null && _nomFichierHtml != null)
                     EcrireRapportHtml();
+                // L'étape de l'écran est validée quand plus aucun import n'est en échec
+                if (_dsControle != null && _dsControle.FichierEnControl.ImportOK && new FichierImportSrv().VerifImportToutOk())
+                    new EtapeSrv().ValiderEtape(EtapeEnCours);
             }
             catch (Exception ex)
             {
@@ -117,6 +120,15 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 Cursor = Cursors.Default;
                 Rafraichir();
             }
+        }
+
+        /// <summary>Sous Mono, l'ancrage ne déplace pas un bouton masqué : les boutons suivent la zone du chemin</summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            btnParcourir.Left = txtChemin.Right + 4;
+            btnEnregistrer.Left = btnParcourir.Right + 5;
+            btnAnnuler.Left = btnEnregistrer.Right + 5;
         }
 
         private string NomFichierXml

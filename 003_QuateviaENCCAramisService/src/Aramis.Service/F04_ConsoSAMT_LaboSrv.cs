@@ -343,8 +343,8 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                                 _enrgConsoSAMT_Labo.Nb_BP = valBP;
                                 _enrgConsoSAMT_Labo.Nb_RIHN = valRIHN;
-                                _enrgConsoSAMT_Labo.Nb_HTN = valActe;
-                                _enrgConsoSAMT_Labo.Nb_ValActe = valHTN;
+                                _enrgConsoSAMT_Labo.Nb_HTN = valHTN;
+                                _enrgConsoSAMT_Labo.Nb_ValActe = valActe;
                             }
                         }
                         #endregion

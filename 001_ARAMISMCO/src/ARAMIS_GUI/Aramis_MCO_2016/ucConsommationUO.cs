@@ -121,10 +121,10 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMT_HorsLAbo.FichierObligatoire = false;
             this.ifConsoSAMT_HorsLAbo.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMT_HorsLAbo.html"));
             this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_HorsLAbo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
-            this.ifConsoSAMT_HorsLAbo.CheminTextBox = this.ifConsoSAMT_HorsLAbo.FicImport == null ? String.Empty : this.ifConsoSAMT_HorsLAbo.FicImport.CheminFichier;
 
             this.ifConsoSAMT_HorsLAbo.Enabled = true;
             this.ifConsoSAMT_HorsLAbo.FicImport = _srvfiimport.RecupererFichierImportParId(3);
+            this.ifConsoSAMT_HorsLAbo.CheminTextBox = this.ifConsoSAMT_HorsLAbo.FicImport == null ? String.Empty : this.ifConsoSAMT_HorsLAbo.FicImport.CheminFichier;
             this.ifConsoSAMT_HorsLAbo.BtEnregistrerVisible = true;
             this.ifConsoSAMT_HorsLAbo.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;
 
@@ -137,10 +137,10 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMT_Labo.FichierObligatoire = false;
             this.ifConsoSAMT_Labo.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMT_Labo.html"));
             this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
-            this.ifConsoSAMT_Labo.CheminTextBox = this.ifConsoSAMT_Labo.FicImport == null ? String.Empty : this.ifConsoSAMT_Labo.FicImport.CheminFichier;
 
             this.ifConsoSAMT_Labo.Enabled = true;
             this.ifConsoSAMT_Labo.FicImport = _srvfiimport.RecupererFichierImportParId(4);
+            this.ifConsoSAMT_Labo.CheminTextBox = this.ifConsoSAMT_Labo.FicImport == null ? String.Empty : this.ifConsoSAMT_Labo.FicImport.CheminFichier;
             this.ifConsoSAMT_Labo.BtEnregistrerVisible = true;
             this.ifConsoSAMT_Labo.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;
             #endregion
@@ -152,10 +152,10 @@ namespace Quatevia.ENCC.Aramis
             this.ifFic4bis.FichierObligatoire = false;
             this.ifFic4bis.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoActesHTN.html"));
             this.ifFic4bis.NomFichierExportCSV = new FileInfo(this.ifFic4bis.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
-            this.ifFic4bis.CheminTextBox = this.ifFic4bis.FicImport == null ? String.Empty : this.ifFic4bis.FicImport.CheminFichier;
 
             this.ifFic4bis.Enabled = true;
             this.ifFic4bis.FicImport = _srvfiimport.RecupererFichierImportParId(11);
+            this.ifFic4bis.CheminTextBox = this.ifFic4bis.FicImport == null ? String.Empty : this.ifFic4bis.FicImport.CheminFichier;
             this.ifFic4bis.BtEnregistrerVisible = true;
             this.ifFic4bis.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;
             #endregion
@@ -167,10 +167,10 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMX_Rea.FichierObligatoire = false;
             this.ifConsoSAMX_Rea.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMX_Rea.html"));
             this.ifConsoSAMX_Rea.NomFichierExportCSV = new FileInfo(this.ifConsoSAMX_Rea.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
-            this.ifConsoSAMX_Rea.CheminTextBox = this.ifConsoSAMX_Rea.FicImport == null ? String.Empty : this.ifConsoSAMX_Rea.FicImport.CheminFichier;
 
             this.ifConsoSAMX_Rea.Enabled = true;
             this.ifConsoSAMX_Rea.FicImport = _srvfiimport.RecupererFichierImportParId(5);
+            this.ifConsoSAMX_Rea.CheminTextBox = this.ifConsoSAMX_Rea.FicImport == null ? String.Empty : this.ifConsoSAMX_Rea.FicImport.CheminFichier;
             this.ifConsoSAMX_Rea.BtEnregistrerVisible = true;
             this.ifConsoSAMX_Rea.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;
             #endregion
@@ -182,10 +182,10 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSiips.FichierObligatoire = false;
             this.ifConsoSiips.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSiips.html"));
             this.ifConsoSiips.NomFichierExportCSV = new FileInfo(this.ifConsoSiips.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
-            this.ifConsoSiips.CheminTextBox = this.ifConsoSiips.FicImport == null ? String.Empty : this.ifConsoSiips.FicImport.CheminFichier;
 
             this.ifConsoSiips.Enabled = true;
             this.ifConsoSiips.FicImport = _srvfiimport.RecupererFichierImportParId(6);
+            this.ifConsoSiips.CheminTextBox = this.ifConsoSiips.FicImport == null ? String.Empty : this.ifConsoSiips.FicImport.CheminFichier;
             this.ifConsoSiips.BtEnregistrerVisible = true;
             this.ifConsoSiips.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;
             #endregion
