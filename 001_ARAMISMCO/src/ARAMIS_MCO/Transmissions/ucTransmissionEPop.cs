@@ -259,7 +259,7 @@ namespace Quatevia.ENCC.Aramis
                 bool bok = true;
                 var epInfo = _srvImporter.CreerParamInfoPMSI(periode, AramisBase.SERVICE.Etat.EtabEnCours.FINESS, AramisBase.SERVICE.Etat.EtabEnCours.Statut);
                 string message = "";
-                foreach (EtablissementGeo geo in AramisBase.SERVICE.Etat.EtabEnCours.ListEtabGeo)
+                foreach (EtablissementGeo geo in new EtablissementSrv().RecupererEtabEnCours().ListEtabGeo)
                 {
                     if (geo.FinessGeo == "670780162")
                     {

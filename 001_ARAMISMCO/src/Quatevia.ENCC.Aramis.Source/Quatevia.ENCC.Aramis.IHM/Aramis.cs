@@ -69,6 +69,7 @@ namespace Quatevia.ENCC.Aramis
             AccrocherEcran("Paramétrage", () => new ucParamEpop());
             AccrocherEcran("Import des données ARCANH", () => new ucImportArcanh());
             AccrocherEcran("Import des données PMSI", () => new ucImportationEPmsi());
+            AccrocherEcran("Transmission vers la plateforme", () => new ucTransmissionEPop());
         }
 
         /// <summary>Accroche un écran, créé à la première ouverture, à l'entrée <paramref name="texte"/>
