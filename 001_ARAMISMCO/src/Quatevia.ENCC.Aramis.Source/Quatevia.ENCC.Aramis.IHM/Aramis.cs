@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -113,6 +114,8 @@ namespace Quatevia.ENCC.Aramis
             if (ecran != null)
             {
                 this.pnlEcran.Controls.Add(ecran);
+                // Les écrans se chargent sur leur événement Enter : il est levé dès l'ouverture, sans donner le focus
+                typeof(Control).GetMethod("OnEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ecran, new object[] { EventArgs.Empty });
             }
         }
 
