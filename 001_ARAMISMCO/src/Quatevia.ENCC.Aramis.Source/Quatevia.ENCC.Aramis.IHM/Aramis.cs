@@ -69,6 +69,7 @@ namespace Quatevia.ENCC.Aramis
             AccrocherEcran("Paramétrage", () => new ucParamEpop());
             AccrocherEcran("Import des données ARCANH", () => new ucImportArcanh());
             AccrocherEcran("Import des données PMSI", () => new ucImportationEPmsi());
+            AccrocherEcran("Correspondance UM-SA", () => new ucCorrespondanceUMSAC(), "Eléments liés à votre établissement", EnumEtape.Correspondance_UM_SA);
         }
 
         /// <summary>Accroche un écran, créé à la première ouverture, à l'entrée <paramref name="texte"/>

@@ -161,7 +161,7 @@ namespace Quatevia.ENCC.Aramis
                     lblInfoGen3.Visible = true;
                     switch (_srvverpmsi.ObtenirTypeUmSac())
                     {
-                        case VerPMSISRV.TypeImportUMSAC.FichierUM:
+                        case VerPMSISRV.TypeImportUMSAC.FichierCorresp:
                             rdbSaisieManuel.Checked = false;
                             rdbFichierCorresp.Checked = true;
                             rdbFichierParcours.Checked = false;
@@ -174,7 +174,7 @@ namespace Quatevia.ENCC.Aramis
                             ifUmSac.CheminTextBox = ifUmSac.FicImport.CheminFichier;
                             ifParcoursPatient.Visible = false;
                             break;
-                        case VerPMSISRV.TypeImportUMSAC.AImporter:
+                        case VerPMSISRV.TypeImportUMSAC.ValeurNull:
                             rdbSaisieManuel.Checked = false;
                             rdbFichierCorresp.Checked = false;
                             rdbFichierParcours.Checked = false;
@@ -185,7 +185,7 @@ namespace Quatevia.ENCC.Aramis
                             ifUmSac.Visible = false;
                             ifParcoursPatient.Visible = false;
                             break;
-                        case VerPMSISRV.TypeImportUMSAC.FichierSejour:
+                        case VerPMSISRV.TypeImportUMSAC.FichierPatient:
                             rdbSaisieManuel.Checked = false;
                             rdbFichierCorresp.Checked = false;
                             rdbFichierParcours.Checked = true;
@@ -354,7 +354,7 @@ namespace Quatevia.ENCC.Aramis
                         fichier.NbErreurNB = 0;
                         _srvFicImport.EnregistrerFichierImporter(fichier);
 
-                        _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.Saisie);
+                        _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.Manuel);
                         GererEtapeApresControles(true);
                     }
                     else
@@ -522,7 +522,7 @@ namespace Quatevia.ENCC.Aramis
                     _srvParcoursPatient.Nomfichier = ifParcoursPatient.CheminTextBox;
                     ifParcoursPatient.DsControle = _srvParcoursPatient.ControlerDSP(ifParcoursPatient.CheminTextBox);
                     _nbligne = _srvParcoursPatient.NbLigne;
-                    _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierSejour);
+                    _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierPatient);
 
                     string fichierCSVPerso = ifParcoursPatient.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv");
                     _srvParcoursPatient.GenererCSVStandard(ifParcoursPatient.DsControle, fichierCSVPerso);
@@ -554,7 +554,7 @@ namespace Quatevia.ENCC.Aramis
             Cursor = Cursors.WaitCursor;
             try
             {
-                _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierUM);
+                _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierCorresp);
                 _srvCorrespondanceumsac.Idfichier = 1;
                 _srvCorrespondanceumsac.Nomfichier = ifUmSac.CheminTextBox;
 
@@ -589,7 +589,7 @@ namespace Quatevia.ENCC.Aramis
                 FichierEntreeMCOSrv.SupprimerDonneesFichierEntree(_etapeEnCours);
                 if (EtapeValide)
                 {
-                    if (_srvverpmsi.ObtenirTypeUmSac() != VerPMSISRV.TypeImportUMSAC.FichierSejour)
+                    if (_srvverpmsi.ObtenirTypeUmSac() != VerPMSISRV.TypeImportUMSAC.FichierPatient)
                         _srvFicImport.AnnulerFichierImporte(_srvParcoursPatient.Idfichier, _etapeEnCours);
                     else
                         _srvFicImport.AnnulerFichierImporte(_srvCorrespondanceumsac.Idfichier, _etapeEnCours);
