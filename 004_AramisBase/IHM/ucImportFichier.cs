@@ -31,6 +31,8 @@ namespace Quatevia.ENCC.AramisBase.IHM
         public ucImportFichier()
         {
             Size = new Size(660, 80);
+            // Pas de mise à l'échelle par l'écran hôte : sous Mono, un bouton ancré à droite et masqué pendant celle-ci reste mal placé
+            AutoScaleMode = AutoScaleMode.None;
             Controls.AddRange(new Control[] { lblTitre, txtChemin, btnParcourir, btnEnregistrer, btnAnnuler, lblResultat, lkbRapport });
             btnParcourir.Click += delegate { ChoisirChemin(); };
             btnEnregistrer.Click += delegate { GererImportFichier(); };
@@ -107,6 +109,9 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 MethodeImport();
                 if (_dsControle != null && _nomFichierHtml != null)
                     EcrireRapportHtml();
+                // L'étape de l'écran est validée quand plus aucun import n'est en échec
+                if (_dsControle != null && _dsControle.FichierEnControl.ImportOK && new FichierImportSrv().VerifImportToutOk())
+                    new EtapeSrv().ValiderEtape(EtapeEnCours);
             }
             catch (Exception ex)
             {
@@ -117,6 +122,15 @@ namespace Quatevia.ENCC.AramisBase.IHM
                 Cursor = Cursors.Default;
                 Rafraichir();
             }
+        }
+
+        /// <summary>Sous Mono, l'ancrage ne déplace pas un bouton masqué : les boutons suivent la zone du chemin</summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            btnParcourir.Left = txtChemin.Right + 4;
+            btnEnregistrer.Left = btnParcourir.Right + 5;
+            btnAnnuler.Left = btnEnregistrer.Right + 5;
         }
 
         private string NomFichierXml
