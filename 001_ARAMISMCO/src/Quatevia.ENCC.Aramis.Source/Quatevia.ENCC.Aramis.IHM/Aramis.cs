@@ -75,6 +75,7 @@ namespace Quatevia.ENCC.Aramis
             AccrocherEcran("Consommation d'UO", () => new ucConsommationUO(), "Eléments liés à votre établissement", EnumEtape.CONSOMMATIONUO);
             AccrocherEcran("Charges directement affectées au séjour", () => new ucChargeSej(), "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
             AccrocherEcran("Informations sur le programme (fichier 10)", EcranFichier10, "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
+            AccrocherEcran("Transmission vers la plateforme", () => new ucTransmissionEPop());
         }
 
         /// <summary>Import du fichier 10, contrôlé par F0X_FichiersAnnexesSrv.ControleAnnexe</summary>
