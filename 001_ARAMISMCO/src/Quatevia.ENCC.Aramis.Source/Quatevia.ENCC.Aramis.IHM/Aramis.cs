@@ -72,6 +72,7 @@ namespace Quatevia.ENCC.Aramis
             AccrocherEcran("Import des données ARCANH", () => new ucImportArcanh());
             AccrocherEcran("Import des données PMSI", () => new ucImportationEPmsi());
             AccrocherEcran("Identification des séjours", () => new ucIdentificationSejour(), "Eléments liés à votre établissement", EnumEtape.IdentificationSejour);
+            AccrocherEcran("Correspondance UM-SA", () => new ucCorrespondanceUMSAC(), "Eléments liés à votre établissement", EnumEtape.Correspondance_UM_SA);
             AccrocherEcran("Consommation d'UO", () => new ucConsommationUO(), "Eléments liés à votre établissement", EnumEtape.CONSOMMATIONUO);
             AccrocherEcran("Charges directement affectées au séjour", () => new ucChargeSej(), "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
             AccrocherEcran("Informations sur le programme (fichier 10)", EcranFichier10, "Eléments liés à votre établissement", EnumEtape.eImportFichierCharge);
