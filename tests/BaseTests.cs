@@ -24,6 +24,15 @@ namespace Quatevia.ENCC.Aramis.Tests
             Etat.EtabEnCours = etab;
             return etab;
         }
+
+        /// <summary>Paramètres d'une ligne : nom, valeur, nom, valeur…</summary>
+        public static Format Champs(params object[] nomsValeurs)
+        {
+            Format f = new Format();
+            for (int i = 0; i < nomsValeurs.Length; i += 2)
+                f.ChampFormat.Add(new ChampFormat((string)nomsValeurs[i], 0, 0, nomsValeurs[i + 1] is int ? DbType.Int32 : DbType.String, nomsValeurs[i + 1]));
+            return f;
+        }
     }
 
     [Collection("Etat")]

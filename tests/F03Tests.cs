@@ -13,24 +13,16 @@ namespace Quatevia.ENCC.Aramis.Tests
     [Collection("Etat")]
     public class F03Tests
     {
-        private static Format Champs(params object[] nomsValeurs)
-        {
-            Format f = new Format();
-            for (int i = 0; i < nomsValeurs.Length; i += 2)
-                f.ChampFormat.Add(new ChampFormat((string)nomsValeurs[i], 0, 0, nomsValeurs[i + 1] is int ? DbType.Int32 : DbType.String, nomsValeurs[i + 1]));
-            return f;
-        }
-
         [Fact]
         public void F03SignaleSejourInconnuEtSAVideEtEnregistreLaBonneLigne()
         {
             EtabTest.Nouveau("030000001", "030000001").IdentSej = TypeIdentSejour.NumeroSejourPmsi;
             var b = Etat.BaseEtab;
             b.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_TRA);
-            b.Insertion(RequeteMCO.INSERTION_TRA, new List<Format> { Champs("Finess", "030000001", "NumSequentiel", "0000000001",
+            b.Insertion(RequeteMCO.INSERTION_TRA, new List<Format> { EtabTest.Champs("Finess", "030000001", "NumSequentiel", "0000000001",
                 "NumSejour", "SEJ1      ", "NumLigne", 1, "NumAdmin", "ADM1") });
             b.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_RSS);
-            b.Insertion(RequeteMCO.INSERTION_RSS, new List<Format> { Champs("Format", "020", "Finess", "030000001", "NumSejour", "SEJ1",
+            b.Insertion(RequeteMCO.INSERTION_RSS, new List<Format> { EtabTest.Champs("Format", "020", "Finess", "030000001", "NumSejour", "SEJ1",
                 "NumOrdre", 1, "UM", "1001", "DP_FMT1", "", "DP_FMT2", "", "DateEntreeUM", "20160104", "DateSortieUM", "20160108") });
             new SaSrv().EnregistrerListeSA(new List<SA> { new SA { Numero = "932111", Nom = "Imagerie", Type = TypeSA.SAMTHorsLABO } });
             string fichier = Path.GetTempFileName();

@@ -13,14 +13,6 @@ namespace Quatevia.ENCC.Aramis.Tests
     [Collection("Etat")]
     public class IdentificationTests
     {
-        private static Format Champs(params object[] nomsValeurs)
-        {
-            Format f = new Format();
-            for (int i = 0; i < nomsValeurs.Length; i += 2)
-                f.ChampFormat.Add(new ChampFormat((string)nomsValeurs[i], 0, 0, nomsValeurs[i + 1] is int ? DbType.Int32 : DbType.String, nomsValeurs[i + 1]));
-            return f;
-        }
-
         /// <summary>Etablissement (géo 090000002) et deux séjours S1, S2 dans TRA et RSS</summary>
         private static string Preparer(string finess)
         {
@@ -30,9 +22,9 @@ namespace Quatevia.ENCC.Aramis.Tests
             b.CreationNouvelleTable(RequeteMCO.CREATION_TABLE_RSS);
             for (int i = 1; i <= 2; i++)
             {
-                b.Insertion(RequeteMCO.INSERTION_TRA, new List<Format> { Champs("Finess", "090000002", "NumSequentiel", "000000000" + i,
+                b.Insertion(RequeteMCO.INSERTION_TRA, new List<Format> { EtabTest.Champs("Finess", "090000002", "NumSequentiel", "000000000" + i,
                     "NumSejour", "S" + i, "NumLigne", i, "NumAdmin", "ADM" + i) });
-                b.Insertion(RequeteMCO.INSERTION_RSS, new List<Format> { Champs("Format", "020", "Finess", "090000002", "NumSejour", "S" + i,
+                b.Insertion(RequeteMCO.INSERTION_RSS, new List<Format> { EtabTest.Champs("Format", "020", "Finess", "090000002", "NumSejour", "S" + i,
                     "NumOrdre", 1, "UM", "U1", "DP_FMT1", "", "DP_FMT2", "", "DateEntreeUM", "20160104", "DateSortieUM", "20160108") });
             }
             return Path.GetTempFileName();
