@@ -63,7 +63,7 @@ namespace Quatevia.ENCC.Aramis
 			ifChargesComptaExploit.FichierObligatoire = false;
 			ifChargesComptaExploit.FicImport = _srvfiimport.RecupererFichierImportParId(7);
 			ifChargesComptaExploit.NomFichierHtml = new FileInfo(_repTrav + "ErreurChargesComptaExploit.html");
-			ifChargesComptaExploit.NomFichierExportCSV = new FileInfo(ifChargesComptaExploit.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+			ifChargesComptaExploit.NomFichierExportCSV = new FileInfo(ifChargesComptaExploit.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
 			ifChargesComptaExploit.CheminTextBox = (ifChargesComptaExploit.FicImport != null ? ifChargesComptaExploit.FicImport.CheminFichier : string.Empty);
 			ifChargesComptaExploit.Enabled = true;
 			ifChargesComptaExploit.BtEnregistrerVisible = true;
@@ -77,7 +77,7 @@ namespace Quatevia.ENCC.Aramis
 			ifChargesCompteTiers.FichierObligatoire = false;
 			ifChargesCompteTiers.FicImport = _srvfiimport.RecupererFichierImportParId(8);
 			ifChargesCompteTiers.NomFichierHtml = new FileInfo(_repTrav + "ErreurChargesComptesTiers.html");
-			ifChargesCompteTiers.NomFichierExportCSV = new FileInfo(ifChargesCompteTiers.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+			ifChargesCompteTiers.NomFichierExportCSV = new FileInfo(ifChargesCompteTiers.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
 			ifChargesCompteTiers.CheminTextBox = (ifChargesCompteTiers.FicImport != null ? ifChargesCompteTiers.FicImport.CheminFichier : string.Empty);
 			ifChargesCompteTiers.Enabled = true;
 			ifChargesCompteTiers.BtEnregistrerVisible = true;
@@ -91,7 +91,7 @@ namespace Quatevia.ENCC.Aramis
       ifChargesHonoraires.FichierObligatoire = false;
       ifChargesHonoraires.FicImport = _srvfiimport.RecupererFichierImportParId(9);
       ifChargesHonoraires.NomFichierHtml = new FileInfo(_repTrav + "ErreurChargesHonoraires.html");
-      ifChargesHonoraires.NomFichierExportCSV = new FileInfo(ifChargesHonoraires.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+      ifChargesHonoraires.NomFichierExportCSV = new FileInfo(ifChargesHonoraires.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
       ifChargesHonoraires.CheminTextBox = (ifChargesHonoraires.FicImport != null ? ifChargesHonoraires.FicImport.CheminFichier : string.Empty);
       ifChargesHonoraires.Enabled = true;
       ifChargesHonoraires.BtEnregistrerVisible = true;
@@ -174,7 +174,7 @@ namespace Quatevia.ENCC.Aramis
       {
         _dsControleChargesComptaExploit = srvChargesComptaExploit.ControlerChargesCOMMUN(ifChargesComptaExploit.CheminTextBox);
         ifChargesComptaExploit.DsControle = _dsControleChargesComptaExploit;
-        ifChargesComptaExploit.NomFichierExportCSV = new FileInfo(ifChargesComptaExploit.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+        ifChargesComptaExploit.NomFichierExportCSV = new FileInfo(ifChargesComptaExploit.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
         srvChargesComptaExploit.GenererCSVStandard(_dsControleChargesComptaExploit, ifChargesComptaExploit.NomFichierExportCSV.FullName);
       }
       catch (Exception ex)
@@ -190,7 +190,7 @@ namespace Quatevia.ENCC.Aramis
 			{
 				_dsControleChargesCompteTiers = srvChargesCompteTiers.ControlerChargesCOMMUN(ifChargesCompteTiers.CheminTextBox);
 				ifChargesCompteTiers.DsControle = _dsControleChargesCompteTiers;
-				ifChargesCompteTiers.NomFichierExportCSV = new FileInfo(ifChargesCompteTiers.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+				ifChargesCompteTiers.NomFichierExportCSV = new FileInfo(ifChargesCompteTiers.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
 				srvChargesCompteTiers.GenererCSVStandard(_dsControleChargesCompteTiers, ifChargesCompteTiers.NomFichierExportCSV.FullName);
 			}
 			catch (Exception ex)
@@ -206,7 +206,7 @@ namespace Quatevia.ENCC.Aramis
 			{
 				_dsControleChargesHonoraires = srvChargesHonoraires.ControlerChargesCOMMUN(ifChargesHonoraires.CheminTextBox);
 				ifChargesHonoraires.DsControle = _dsControleChargesHonoraires;
-				ifChargesHonoraires.NomFichierExportCSV = new FileInfo(ifChargesHonoraires.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+				ifChargesHonoraires.NomFichierExportCSV = new FileInfo(ifChargesHonoraires.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
 				srvChargesHonoraires.GenererCSVStandard(_dsControleChargesHonoraires, ifChargesHonoraires.NomFichierExportCSV.FullName);
 			}
 			catch (Exception ex)

@@ -120,7 +120,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMT_HorsLAbo.MethodeAnnulerFichier = new ucImportFichier.DelegAnnulerFichier(AnnulerImportFichier);
             this.ifConsoSAMT_HorsLAbo.FichierObligatoire = false;
             this.ifConsoSAMT_HorsLAbo.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMT_HorsLAbo.html"));
-            this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_HorsLAbo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
+            this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_HorsLAbo.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifConsoSAMT_HorsLAbo.Enabled = true;
             this.ifConsoSAMT_HorsLAbo.FicImport = _srvfiimport.RecupererFichierImportParId(3);
@@ -136,7 +136,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMT_Labo.MethodeAnnulerFichier = new ucImportFichier.DelegAnnulerFichier(AnnulerImportFichier);
             this.ifConsoSAMT_Labo.FichierObligatoire = false;
             this.ifConsoSAMT_Labo.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMT_Labo.html"));
-            this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
+            this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifConsoSAMT_Labo.Enabled = true;
             this.ifConsoSAMT_Labo.FicImport = _srvfiimport.RecupererFichierImportParId(4);
@@ -151,7 +151,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifFic4bis.MethodeAnnulerFichier = new ucImportFichier.DelegAnnulerFichier(AnnulerImportFichier);
             this.ifFic4bis.FichierObligatoire = false;
             this.ifFic4bis.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoActesHTN.html"));
-            this.ifFic4bis.NomFichierExportCSV = new FileInfo(this.ifFic4bis.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
+            this.ifFic4bis.NomFichierExportCSV = new FileInfo(this.ifFic4bis.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifFic4bis.Enabled = true;
             this.ifFic4bis.FicImport = _srvfiimport.RecupererFichierImportParId(11);
@@ -166,7 +166,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMX_Rea.MethodeAnnulerFichier = new ucImportFichier.DelegAnnulerFichier(AnnulerImportFichier);
             this.ifConsoSAMX_Rea.FichierObligatoire = false;
             this.ifConsoSAMX_Rea.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSAMX_Rea.html"));
-            this.ifConsoSAMX_Rea.NomFichierExportCSV = new FileInfo(this.ifConsoSAMX_Rea.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
+            this.ifConsoSAMX_Rea.NomFichierExportCSV = new FileInfo(this.ifConsoSAMX_Rea.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifConsoSAMX_Rea.Enabled = true;
             this.ifConsoSAMX_Rea.FicImport = _srvfiimport.RecupererFichierImportParId(5);
@@ -181,7 +181,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSiips.MethodeAnnulerFichier = new ucImportFichier.DelegAnnulerFichier(AnnulerImportFichier);
             this.ifConsoSiips.FichierObligatoire = false;
             this.ifConsoSiips.NomFichierHtml = new FileInfo(this._repTrav + ("ErreurConsoSiips.html"));
-            this.ifConsoSiips.NomFichierExportCSV = new FileInfo(this.ifConsoSiips.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv")); 
+            this.ifConsoSiips.NomFichierExportCSV = new FileInfo(this.ifConsoSiips.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifConsoSiips.Enabled = true;
             this.ifConsoSiips.FicImport = _srvfiimport.RecupererFichierImportParId(6);
@@ -235,7 +235,7 @@ namespace Quatevia.ENCC.Aramis
             try {
                 this._dsControleConsoSAMT_HorsLAbo = this.srvConsoSAMT_HorsLAbo.ControlerConsoCOMMUM(this.ifConsoSAMT_HorsLAbo.CheminTextBox);
                 this.ifConsoSAMT_HorsLAbo.DsControle = this._dsControleConsoSAMT_HorsLAbo;
-                this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_HorsLAbo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_HorsLAbo.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
                 this.srvConsoSAMT_HorsLAbo.GenererCSVStandard(this._dsControleConsoSAMT_HorsLAbo, this.ifConsoSAMT_HorsLAbo.NomFichierExportCSV.FullName);
             } catch (Exception ex) {
                 TraiterErreur(ex);
@@ -249,7 +249,7 @@ namespace Quatevia.ENCC.Aramis
             try {
                 this._dsControleConsoSAMT_Labo = this.srvConsoSAMT_Labo.ControleConsoSAMTLabo(this.ifConsoSAMT_Labo.CheminTextBox);
                 this.ifConsoSAMT_Labo.DsControle = this._dsControleConsoSAMT_Labo;
-                this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
                 this.srvConsoSAMT_Labo.GenererCSVStandard(this._dsControleConsoSAMT_Labo, this.ifConsoSAMT_Labo.NomFichierExportCSV.FullName);
             } catch (Exception ex) {
                 TraiterErreur(ex);
@@ -263,7 +263,7 @@ namespace Quatevia.ENCC.Aramis
             try {
                 this._dsControleFic4bis = this.srvFic4bis.ControlerActesHTN(this.ifFic4bis.CheminTextBox);
                 this.ifFic4bis.DsControle = this._dsControleFic4bis;
-                this.ifFic4bis.NomFichierExportCSV = new FileInfo(this.ifFic4bis.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                this.ifFic4bis.NomFichierExportCSV = new FileInfo(this.ifFic4bis.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
                 this.srvFic4bis.GenererCSVStandard(this._dsControleFic4bis, this.ifFic4bis.NomFichierExportCSV.FullName);
             } catch (Exception ex) {
                 TraiterErreur(ex);
@@ -277,7 +277,7 @@ namespace Quatevia.ENCC.Aramis
             try {
                 this._dsControleConsoSiips = this.srvConsoSiips.ControleConsoSiips(this.ifConsoSiips.CheminTextBox);
                 this.ifConsoSiips.DsControle = this._dsControleConsoSiips;
-                this.ifConsoSiips.NomFichierExportCSV = new FileInfo(this.ifConsoSiips.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                this.ifConsoSiips.NomFichierExportCSV = new FileInfo(this.ifConsoSiips.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
                 this.srvConsoSiips.GenererCSVStandard(this._dsControleConsoSiips, this.ifConsoSiips.NomFichierExportCSV.FullName);
             } catch (Exception ex) {
                 TraiterErreur(ex);
@@ -291,7 +291,7 @@ namespace Quatevia.ENCC.Aramis
             try {
                 this._dsControleConsoSAMX_Rea = this.srvConsoSAMX_Rea.ControlerConsoSAMXRea(this.ifConsoSAMX_Rea.CheminTextBox);
                 this.ifConsoSAMX_Rea.DsControle = this._dsControleConsoSAMX_Rea;
-                this.ifConsoSAMX_Rea.NomFichierExportCSV = new FileInfo(this.ifConsoSAMX_Rea.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                this.ifConsoSAMX_Rea.NomFichierExportCSV = new FileInfo(this.ifConsoSAMX_Rea.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
                 this.srvConsoSAMX_Rea.GenererCSVStandard(this._dsControleConsoSAMX_Rea, this.ifConsoSAMX_Rea.NomFichierExportCSV.FullName);
             } catch (Exception ex) {
                 TraiterErreur(ex);

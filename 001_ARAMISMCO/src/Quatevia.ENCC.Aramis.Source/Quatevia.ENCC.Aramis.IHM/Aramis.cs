@@ -85,7 +85,7 @@ namespace Quatevia.ENCC.Aramis
             ucImportFichier ecran = new ucImportFichier { TitreFichier = "Fichier 10 : Informations sur le programme", TitreRapport = "Résultat de l'import du fichier 10",
                 EtapeEnCours = EnumEtape.eImportFichierCharge, FichierObligatoire = false, GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness,
                 FicImport = new FichierImportSrv().RecupererFichierImportParId(10), NomFichierHtml = new FileInfo(Etat.EtabEnCours.CheminFichiers + "ErreurInfoProg.html") };
-            ecran.NomFichierExportCSV = new FileInfo(ecran.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+            ecran.NomFichierExportCSV = new FileInfo(ecran.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv"));
             ecran.CheminTextBox = ecran.FicImport.CheminFichier;
             ecran.MethodeImport = () =>
             {

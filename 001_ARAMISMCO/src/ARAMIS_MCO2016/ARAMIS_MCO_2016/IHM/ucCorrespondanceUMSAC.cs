@@ -281,7 +281,7 @@ namespace Quatevia.ENCC.Aramis
                     _dsControl = new dsControle();
                     _dsControl = _srvCorrespondanceumsac.ControleSaisieManuelle(correspondanceUM);
                     FileInfo fiNomFicCSV = new FileInfo(_repTrav + "UmSac.html");
-                    FileInfo fiNomFicCSV3 = new FileInfo(fiNomFicCSV.FullName.ToLower().Replace(".html", "_SYNTH.csv"));
+                    FileInfo fiNomFicCSV3 = new FileInfo(fiNomFicCSV.FullName.Replace(".html", "_SYNTH.csv"));
 
                     _srvCorrespondanceumsac.GenererCSVStandard(_dsControl, fiNomFicCSV3.FullName);
 
@@ -307,7 +307,7 @@ namespace Quatevia.ENCC.Aramis
                         try
                         {
                             //Gestion du fichier XML
-                            string NomFichierXML = new FileInfo(fiNomFicCSV.FullName.ToLower().Replace(".html", ".xml")).FullName;
+                            string NomFichierXML = new FileInfo(fiNomFicCSV.FullName.Replace(".html", ".xml")).FullName;
                             _dsControl.WriteXml(NomFichierXML);
 
                             //Application de la transformation à  l'aide du fichier XSLT
@@ -524,7 +524,7 @@ namespace Quatevia.ENCC.Aramis
                     _nbligne = _srvParcoursPatient.NbLigne;
                     _srvverpmsi.EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierPatient);
 
-                    string fichierCSVPerso = ifParcoursPatient.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv");
+                    string fichierCSVPerso = ifParcoursPatient.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv");
                     _srvParcoursPatient.GenererCSVStandard(ifParcoursPatient.DsControle, fichierCSVPerso);
                     ifParcoursPatient.NomFichierExportCSV = new FileInfo(fichierCSVPerso);
 
@@ -560,7 +560,7 @@ namespace Quatevia.ENCC.Aramis
 
                 ifUmSac.DsControle = _srvCorrespondanceumsac.ControleUMSAC(ifUmSac.CheminTextBox);
 
-                string fichierCSVPerso = ifUmSac.NomFichierHtml.FullName.ToLower().Replace(".html", "_SYNTH.csv");
+                string fichierCSVPerso = ifUmSac.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv");
                 _srvCorrespondanceumsac.GenererCSVStandard(ifUmSac.DsControle, fichierCSVPerso);
                 ifUmSac.NomFichierExportCSV = new FileInfo(fichierCSVPerso);
 
