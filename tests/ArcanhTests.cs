@@ -32,7 +32,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.True(Etat.EtabEnCours.EstFinessGere("020000003"));
             var sa = new SaSrv().RecupererTouteSA();
             Assert.Equal(new[] { "931111  -  Médecine", "932111  -  Réanimation", "933111  -  Bloc" }, sa.Select(s => s.CodeNomSA));
-            Assert.Equal("932111", new SaSrv().RecupererSAParType(TypeSA.SAConventionnelle).Single().Numero);
+            Assert.Equal(new[] { "931111", "932111" }, new SaSrv().RecupererSAParType(TypeSA.SAConventionnelle).Select(s => s.Numero));
 
             File.WriteAllText(fichier, "FINESS;020000001\nINCONNU;1");
             Assert.Throws<AramisException>(() => new ImporterSrv().ImportArcanH(fichier));

@@ -19,7 +19,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             PmsiTest.Importer(new[] { PmsiTest.Sej("1", "S0001", "ADM1", "U1,01012016,05012016,4"),
                 PmsiTest.Sej("2", "S0002", "ADM2", "U2,02012016,04012016,2") }, new PmsiTest.Sejour[0]);
             new SaSrv().EnregistrerListeSA(new List<SA> { new SA { Numero = "931111", Nom = "Médecine", Type = TypeSA.HOSP },
-                new SA { Numero = "931112", Nom = "Chirurgie", Type = TypeSA.HOSP }, new SA { Numero = "932111", Nom = "Réa", Type = TypeSA.SAC } });
+                new SA { Numero = "931112", Nom = "Chirurgie", Type = TypeSA.SAC } });
         }
 
         private static string[] Erreurs(dsControle ds)
@@ -47,13 +47,13 @@ namespace Quatevia.ENCC.Aramis.Tests
         {
             Preparer("100000002");
             string fichier = Path.GetTempFileName();
-            File.WriteAllLines(fichier, new[] { "S0001;1;4;932111", "S0002;1;3;932111" });
+            File.WriteAllLines(fichier, new[] { "S0001;1;4;931111", "S0002;1;3;931112" });
             Assert.Equal(new[] { "F2-C06:-1" }, Erreurs(new F02_DSPSrv().ControlerDSP(fichier)));
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_DSP));
 
-            File.WriteAllLines(fichier, new[] { "S0001;1;4;932111", "S0002;1;2;932111" });
+            File.WriteAllLines(fichier, new[] { "S0001;1;4;931111", "S0002;1;2;931112" });
             Assert.Empty(Erreurs(new F02_DSPSrv().ControlerDSP(fichier)));
-            Assert.Equal(new[] { "100000002;0000000001;1;4;932111", "100000002;0000000002;1;2;932111" },
+            Assert.Equal(new[] { "100000002;0000000001;1;4;931111", "100000002;0000000002;1;2;931112" },
                 Etat.BaseEtab.Selection(RequeteMCO.SELECT_EXPORT_DSP + " ORDER BY NumSequentiel").Select(l => string.Join(";", l)));
         }
 

@@ -50,8 +50,9 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
     {
         HOSP = 1,
         Sejour = HOSP,
-        SAConventionnelle = 2,
-        SAC = SAConventionnelle,
+        /// <summary>HOSP et SAC : un seul type, les SA où se dépensent les séjours</summary>
+        SAConventionnelle = HOSP,
+        SAC = HOSP,
         UM = 3,
         UNITE_MEDICALE = UM,
         SAMTHorsLABO = 4,
