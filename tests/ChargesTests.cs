@@ -50,6 +50,13 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(1, Etat.BaseEtab.SelectionCount("SELECT COUNT(*) FROM " + table));
             Assert.Equal(new[] { export }, File.ReadAllLines(sortie));
             Assert.True(new FichierImportSrv().RecupererFichierImportParId(id).ImportOK);
+
+            // Un nouvel import en échec referme la transmission, un import propre la rouvre
+            Func<bool> transmissionFermee = () => new EtapeSrv().GererMessageEtape(EnumEtape.TransmissionBase).Contains("Import sans erreur bloquante");
+            Assert.False(transmissionFermee());
+            File.WriteAllLines(fichier, new[] { bonne, mauvaise });
+            srv().ControlerChargesCOMMUN(fichier);
+            Assert.True(transmissionFermee());
         }
 
         [Fact]

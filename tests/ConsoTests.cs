@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -94,6 +95,31 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_CONSO_SIIPS));
             Assert.Empty(Controler(f6, "S0001;1;U1;4;10;4;4"));
             Assert.Equal("110000005;0000000001;1;U1;4;10;4;4", Table(RequeteMCO.SELECT_EXPORT_CONSO_SIIPS));
+        }
+
+        /// <summary>Une ligne sans « ; » (CG001) est bloquante : le fichier est refusé, puis accepté sans elle</summary>
+        [Theory]
+        [InlineData(1, "U1;933311")]
+        [InlineData(2, "S0001;1;4;933311", "S0002;1;1;933311", "S0003;1;1;933311")]
+        [InlineData(3, "S0001;4;933211")]
+        [InlineData(4, "S0001;10;2;1;3;932311")]
+        [InlineData(41, "ACT1;Acte un;B;12")]
+        [InlineData(5, "S0001;7;933311")]
+        [InlineData(6, "S0001;1;U1;4;10;4;4")]
+        public void LigneSansPointVirguleRefuseLeFichier(int numero, params string[] lignes)
+        {
+            Preparer((110000100 + numero).ToString(), new SA { Numero = "933311", Nom = "Réanimation", Type = TypeSA.SAC },
+                new SA { Numero = "933211", Nom = "Bloc", Type = TypeSA.SAMTHorsLABO }, new SA { Numero = "932311", Nom = "Laboratoire", Type = TypeSA.FichierConsoSAMTLabo });
+            var controles = new Dictionary<int, Func<string, dsControle>> {
+                { 1, f => new F01_CorrespondanceUMSACSrv().ControleUMSAC(f) }, { 2, f => new F02_DSPSrv().ControlerDSP(f) },
+                { 3, f => new F03_ConsoSAMT_HorsLAboSrv().ControlerConsoCOMMUM(f) }, { 4, f => new F04_ConsoSAMT_LaboSrv().ControleConsoSAMTLabo(f) },
+                { 41, f => new F04_bisSrv().ControlerActesHTN(f) }, { 5, f => new F05_ConsoSAMX_ReaSrv().ControlerConsoSAMXRea(f) },
+                { 6, f => new F06_ConsoSiipsSrv().ControleConsoSiips(f) } };
+
+            Assert.Equal(new[] { "CG001:" + (lignes.Length + 1) }, Controler(controles[numero], lignes.Concat(new[] { "LIGNE SANS POINT VIRGULE" }).ToArray()));
+            Assert.False(new FichierImportSrv().VerifImportToutOk());
+            Assert.Empty(Controler(controles[numero], lignes));
+            Assert.True(new FichierImportSrv().VerifImportToutOk());
         }
     }
 }

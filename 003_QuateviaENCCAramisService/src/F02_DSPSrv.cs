@@ -284,6 +284,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             else
                             {
                                 this.AjouterErreurDsControl(ref this._dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligne, true, ctrLigne);
+                                err = true;
                                 continue;
                             }
                         }

@@ -122,6 +122,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else
                                 AjouterErreurDsControl(ref _dsControl, "CG001", AramisBase.SERVICE.Controle.LIB_CG001, enreg, true, NumLigne);
+                            controle = true;
                             
                         }
                         else

@@ -48,7 +48,8 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
         private static Format Parametres(EnumEtape etape, bool valide)
         {
             Format f = new Format();
-            f.ChampFormat.Add(new ChampFormat("Etape", -1, 0, DbType.Int32, (int)etape));
+            // Fic_Sortie (fichiers de sortie) et Fic1_Entree (fichiers d'entrée sans échec) sont une même étape
+            f.ChampFormat.Add(new ChampFormat("Etape", -1, 0, DbType.Int32, (int)(etape == EnumEtape.Fic_Sortie ? EnumEtape.Fic1_Entree : etape)));
             f.ChampFormat.Add(new ChampFormat("Valide", -1, 0, DbType.Int32, valide ? 1 : 0));
             return f;
         }

@@ -196,6 +196,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         }
                         else
                             AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligneencours, true, compteurligne);
+                        stopControleFicher = true;
                     }
                     else
                     {

@@ -328,6 +328,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
                             AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_CG001,
                                    Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, ligne, true, nbLigneFichReelTrt);
+                            fichiererreurFile6 = true;
                         }
                         else
                         {

@@ -223,7 +223,8 @@ namespace Quatevia.ENCC.Aramis
                                 Quatevia.ENCC.AramisBase.COMMON.MessageEnc.MessageInfo("Information", string.Format(AramisBase.SERVICE.Message.EXPORT_OK, this._transSrv.FichierExportZip.Name, "\n" + this._transSrv.FichierExportZip.DirectoryName));
                             }
                             if (Directory.Exists(this._transSrv.FichierExportZip.DirectoryName))
-                                System.Diagnostics.Process.Start(this._transSrv.FichierExportZip.DirectoryName);
+                                try { System.Diagnostics.Process.Start(this._transSrv.FichierExportZip.DirectoryName); }
+                                catch (System.ComponentModel.Win32Exception) { } // Mono ne sait pas ouvrir un dossier
 
                             EtablissementSrv entSrv = new EtablissementSrv();
                             entSrv.Enregistrer(AramisBase.SERVICE.Etat.EtabEnCours);

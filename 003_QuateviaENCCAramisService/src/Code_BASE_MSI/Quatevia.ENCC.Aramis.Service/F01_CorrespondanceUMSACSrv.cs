@@ -172,6 +172,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
 
                             AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, myLigne, true, iNum);
+                            bErreur = true;
                             continue;
                         }
 

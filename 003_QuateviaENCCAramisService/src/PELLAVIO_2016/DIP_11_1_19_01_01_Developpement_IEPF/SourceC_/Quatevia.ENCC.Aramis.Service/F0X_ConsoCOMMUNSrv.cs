@@ -202,6 +202,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         else
                         { 
                             this.AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, monLigne, true, idxLigne);
+                            erreurIrredecible = true;
                         }
                         continue;
                     }
