@@ -51,7 +51,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(new[] { export }, File.ReadAllLines(sortie));
             Assert.True(new FichierImportSrv().RecupererFichierImportParId(id).ImportOK);
 
-            // Un nouvel import en échec referme la transmission, un import propre la rouvre
+            // L'import propre ouvre la transmission, un nouvel import en échec la referme
             Func<bool> transmissionFermee = () => new EtapeSrv().GererMessageEtape(EnumEtape.TransmissionBase).Contains("Import sans erreur bloquante");
             Assert.False(transmissionFermee());
             File.WriteAllLines(fichier, new[] { bonne, mauvaise });
