@@ -106,6 +106,7 @@ namespace Quatevia.ENCC.Aramis.Tests
         [InlineData(41, "ACT1;Acte un;B;12")]
         [InlineData(5, "S0001;7;933311")]
         [InlineData(6, "S0001;1;U1;4;10;4;4")]
+        [InlineData(10, "S0001;01;02;;01;03")]
         public void LigneSansPointVirguleRefuseLeFichier(int numero, params string[] lignes)
         {
             Preparer((110000100 + numero).ToString(), new SA { Numero = "933311", Nom = "Réanimation", Type = TypeSA.SAC },
@@ -114,7 +115,7 @@ namespace Quatevia.ENCC.Aramis.Tests
                 { 1, f => new F01_CorrespondanceUMSACSrv().ControleUMSAC(f) }, { 2, f => new F02_DSPSrv().ControlerDSP(f) },
                 { 3, f => new F03_ConsoSAMT_HorsLAboSrv().ControlerConsoCOMMUM(f) }, { 4, f => new F04_ConsoSAMT_LaboSrv().ControleConsoSAMTLabo(f) },
                 { 41, f => new F04_bisSrv().ControlerActesHTN(f) }, { 5, f => new F05_ConsoSAMX_ReaSrv().ControlerConsoSAMXRea(f) },
-                { 6, f => new F06_ConsoSiipsSrv().ControleConsoSiips(f) } };
+                { 6, f => new F06_ConsoSiipsSrv().ControleConsoSiips(f) }, { 10, f => new F0X_FichiersAnnexesSrv().ControleAnnexe(f) } };
 
             Assert.Equal(new[] { "CG001:" + (lignes.Length + 1) }, Controler(controles[numero], lignes.Concat(new[] { "LIGNE SANS POINT VIRGULE" }).ToArray()));
             Assert.False(new FichierImportSrv().VerifImportToutOk());

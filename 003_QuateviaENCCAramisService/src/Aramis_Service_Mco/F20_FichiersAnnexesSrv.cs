@@ -146,6 +146,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 return true;
                             }
                             AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, strLigne, true, ligneTmp);
+                            typeimport = true;
                         }
                         else
                         {
