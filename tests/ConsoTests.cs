@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
@@ -32,6 +34,15 @@ namespace Quatevia.ENCC.Aramis.Tests
             return controle(fichier).ERREUR.Rows.Cast<DataRow>().Select(r => r["CODE"] + ":" + r["NUM_LIGNE"]).ToArray();
         }
 
+        /// <summary>Contrôle sur un poste en français (séparateur décimal : la virgule)</summary>
+        private static string[] ControlerEnFrancais(Func<string, dsControle> controle, params string[] lignes)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+            try { return Controler(controle, lignes); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
+        }
+
         private static string Table(string select)
         {
             return string.Join("|", Etat.BaseEtab.Selection(select).Select(l => string.Join(";", l)));
@@ -59,6 +70,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_CONSO_SAMT_LABO));
             Assert.Empty(Controler(f4, "S0001;10;2;1;3;932311"));
             Assert.Equal("110000002;S0001;0000000001;10;2;3;1;932311", Table(RequeteMCO.SELECT_EXPORT_CONSO_SAMT_LABO));
+            Assert.Equal(new[] { "CG004:1" }, Controler(f4, "S0001;1O;2;1;3;932311"));
         }
 
         [Fact]
@@ -71,6 +83,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RECUEIL_ACTES_HTN));
             Assert.Empty(Controler(f4bis, "ACT1;Acte un;B;12"));
             Assert.Equal("ACT1;Acte un;B;12", Table(RequeteMCO.SELECT_EXPORT_RECUEIL_ACTES_HTN));
+            Assert.Equal(new[] { "F4b-C05:1" }, ControlerEnFrancais(f4bis, "ACT1;Acte un;B;12.5"));
         }
 
         [Fact]
@@ -95,6 +108,13 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_CONSO_SIIPS));
             Assert.Empty(Controler(f6, "S0001;1;U1;4;10;4;4"));
             Assert.Equal("110000005;0000000001;1;U1;4;10;4;4", Table(RequeteMCO.SELECT_EXPORT_CONSO_SIIPS));
+
+            // Fichier patient (SA des séjours du fichier 2), établissement participant : SA inconnue avec 45 points techniques
+            Etat.EtabEnCours.ParticipationEnc = true;
+            new SaSrv().EnregistrerListeSA(new List<SA> { new SA { Numero = "933311", Nom = "Réanimation", Type = TypeSA.SAC } });
+            new VerPMSISRV().EnregistrerTypeUmSac(VerPMSISRV.TypeImportUMSAC.FichierPatient);
+            Assert.Empty(Controler(new F02_DSPSrv().ControlerDSP, "S0001;1;4;933311", "S0002;1;1;933311", "S0003;1;1;933311"));
+            Assert.Equal(new[] { "F6-C11:1" }, Controler(f6, "S0001;1;999999;4;10;45;4"));
         }
 
         /// <summary>Une ligne sans « ; » (CG001) est bloquante : le fichier est refusé, puis accepté sans elle</summary>

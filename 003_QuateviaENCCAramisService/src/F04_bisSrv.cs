@@ -196,7 +196,11 @@ namespace Quatevia.ENCC.Aramis.Service
                                     else
                                     {
                                         Decimal NombreVal = 0;
-                                        Decimal.TryParse(Ts_valeurs[NB_VALACTE], out NombreVal);
+                                        if (!Decimal.TryParse(Ts_valeurs[NB_VALACTE], out NombreVal) && (controlDecimal(Ts_valeurs[NB_VALACTE]) || controlInteger(Ts_valeurs[NB_VALACTE])))
+                                        {//nombre illisible dans la culture du poste
+                                            AjouterErreurDsControl(ref _dsControl, "F4b-C05", Controle.LIB_F4b_C05, enreg, true, NumLigne);
+                                            ctrl = true;
+                                        }
                                         recueil.Nb_Cotation = NombreVal;
                                     }
                                 }

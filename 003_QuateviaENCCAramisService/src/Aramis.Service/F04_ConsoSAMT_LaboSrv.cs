@@ -328,11 +328,18 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             else
                             {
-                                Decimal.TryParse(param[idxnbb], out valBP);
-                                Decimal.TryParse(param[idxnbrihn], out valRIHN);
-                                Decimal.TryParse(param[idxnbacte], out valActe);
-                                Decimal.TryParse(param[idxhtn], out valHTN);
-                                if (valBP == 0 && valRIHN == 0 && valActe == 0 && valHTN == 0)
+                                //Un champ renseigné doit être un nombre
+                                bool formatOK = (Decimal.TryParse(param[idxnbb], out valBP) || !controlChampNonNull(param[idxnbb]))
+                                    & (Decimal.TryParse(param[idxnbrihn], out valRIHN) || !controlChampNonNull(param[idxnbrihn]))
+                                    & (Decimal.TryParse(param[idxnbacte], out valActe) || !controlChampNonNull(param[idxnbacte]))
+                                    & (Decimal.TryParse(param[idxhtn], out valHTN) || !controlChampNonNull(param[idxhtn]));
+                                if (!formatOK)
+                                {
+                                    AjouterErreurDsControl(ref _dsControl, "CG004",
+                                                Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG004, ligne, true, ligneNumero);//format numérique
+                                    ligneErreur = true;
+                                }
+                                else if (valBP == 0 && valRIHN == 0 && valActe == 0 && valHTN == 0)
                                 {//Controle nb_BP, HTN et nb_RIHN <> 0
                                     AjouterErreurDsControl(ref _dsControl, "F4-C03", Controle.LIB_F4_C03, ligne, true, ligneNumero);
                                     ligneErreur = true;

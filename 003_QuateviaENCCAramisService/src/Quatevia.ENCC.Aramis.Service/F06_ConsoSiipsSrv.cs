@@ -500,7 +500,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                     {
                                         if (_typeImport == VerPMSISRV.TypeImportUMSAC.FichierPatient)
                                         {
-                                            if (!consoSiips.NumUmOuSa.StartsWith("9333"))
+                                            if (consoSiips.NumUmOuSa != null && !consoSiips.NumUmOuSa.StartsWith("9333"))
                                             {
                                                 AjouterErreurDsControl(ref _dsControl, ControleCoherenceFichier.ID_F6_C18,
                                                         Controle.LIB_F6_C18, ligne, true, nbLigneFichReelTrt);
