@@ -70,16 +70,17 @@ namespace Quatevia.ENCC.Aramis.Tests
         {
             EtabTest.Nouveau("010000002");
             var b = Etat.BaseEtab;
-            b.CreationNouvelleTable("CREATE TABLE L (Finess TEXT, Num TEXT, Rang INTEGER)");
+            b.CreationNouvelleTable("CREATE TABLE L (Finess TEXT, Num TEXT, Rang INTEGER, Grand INTEGER)");
             Format f = new Format();
             f.ChampFormat.Add(new ChampFormat("Finess", -1, 0, DbType.String, "010000002"));
             f.ChampFormat.Add(new ChampFormat("Num", 0, 5, DbType.String));
             f.ChampFormat.Add(new ChampFormat("Rang", 5, 3, DbType.Int32));
-            using (var r = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("ABCDE012\nFGHIJ345\n"))))
-                b.InsertionParFichierParFormat("INSERT INTO L VALUES (@Finess, @Num, @Rang)", r, f);
-            var lignes = b.Selection("SELECT Finess, Num, Rang FROM L ORDER BY Num");
+            f.ChampFormat.Add(new ChampFormat("Grand", 8, 10, DbType.Int64));
+            using (var r = new StreamReader(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("ABCDE012\nFGHIJ3453000000000\n"))))
+                b.InsertionParFichierParFormat("INSERT INTO L VALUES (@Finess, @Num, @Rang, @Grand)", r, f);
+            var lignes = b.Selection("SELECT Finess, Num, Rang, Grand FROM L ORDER BY Num");
             Assert.Equal(2, lignes.Count);
-            Assert.Equal(new object[] { "010000002", "FGHIJ", 345L }, lignes[1].ToArray());
+            Assert.Equal(new object[] { "010000002", "FGHIJ", 345L, 3000000000L }, lignes[1].ToArray());
         }
 
         [Fact]

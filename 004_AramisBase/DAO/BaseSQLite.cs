@@ -246,9 +246,12 @@ namespace Quatevia.ENCC.AramisBase.DAO.ADO
             {
                 case DbType.Int16:
                 case DbType.Int32:
-                case DbType.Int64:
                     int entier;
                     valeur = int.TryParse(texte.Trim(), out entier) ? (object)entier : null;
+                    break;
+                case DbType.Int64:
+                    long entierLong;
+                    valeur = long.TryParse(texte.Trim(), out entierLong) ? (object)entierLong : null;
                     break;
                 case DbType.Decimal:
                 case DbType.Double:
