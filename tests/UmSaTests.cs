@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Quatevia.ENCC.Aramis.Service;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
@@ -69,6 +70,13 @@ namespace Quatevia.ENCC.Aramis.Tests
             new SaSrv().MAJUmSAC(saisie);
             Assert.Equal("931112", new SaSrv().RecupererSAParUM("100000003", "U2", true).Numero);
             Assert.Equal("931111", new SaSrv().RecupererSAParUM("100000003", "U1", false).Numero);
+
+            // A l'écran, le choix de la saisie manuelle montre le bouton d'impression des liens
+            using (ucCorrespondanceUMSAC ecran = new ucCorrespondanceUMSAC())
+            {
+                ((RadioButton)ecran.Controls.Find("rdbSaisieManuel", true).Single()).Checked = true;
+                Assert.True(ecran.Controls.Find("btnImprimer", true).Single().Visible);
+            }
         }
     }
 }

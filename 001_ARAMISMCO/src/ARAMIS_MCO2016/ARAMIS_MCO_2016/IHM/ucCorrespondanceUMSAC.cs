@@ -391,6 +391,7 @@ namespace Quatevia.ENCC.Aramis
                     btnEnregistrer.Enabled = true;
                     btnEnregistrer.Visible = true;
                     btnImprimer.Enabled = true;
+                    btnImprimer.Visible = true;
 
                     rdbFichierParcours.Checked = false;
                     rdbFichierCorresp.Checked = false;

@@ -214,10 +214,13 @@ namespace Quatevia.ENCC.Aramis
 
                 else if (rdbNumeroSejourInterne.Checked)
                 {
-                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.InternSejour;
-
                     if (string.IsNullOrEmpty(ifIdentSej.CheminTextBox))
+                    {
                         MessageEnc.MessageInfo("Information", Message.REMPLIR_FICHIER_CORRESPONDANCE);
+                        return;
+                    }
+
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.InternSejour;
 
                     ifIdentSej.GererImportFichier();
 
