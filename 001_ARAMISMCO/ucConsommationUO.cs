@@ -139,7 +139,7 @@ namespace Quatevia.ENCC.Aramis
             this.ifConsoSAMT_Labo.NomFichierExportCSV = new FileInfo(this.ifConsoSAMT_Labo.NomFichierHtml.FullName.Replace(".html", "_SYNTH.csv")); 
 
             this.ifConsoSAMT_Labo.Enabled = true;
-            this.ifConsoSAMT_Labo.FicImport = _srvfiimport.RecupererFichierImportParId(4);
+            this.ifConsoSAMT_Labo.FicImport = _srvfiimport.RecupererFichierImportParId((int)TypeFichier.ConsoSAMT_Labo);
             this.ifConsoSAMT_Labo.CheminTextBox = this.ifConsoSAMT_Labo.FicImport == null ? String.Empty : this.ifConsoSAMT_Labo.FicImport.CheminFichier;
             this.ifConsoSAMT_Labo.BtEnregistrerVisible = true;
             this.ifConsoSAMT_Labo.GererEnRepertoire = Etat.EtabEnCours.EstMultiFiness;

@@ -219,8 +219,8 @@ namespace Quatevia.ENCC.Aramis
                 else
                 {
                     Etat.EtabEnCours.FichierParam = string.Empty;
-                    Etat.EtabEnCours.IdentSej = 0;
-                    _srvverpmsi.EnregistrerTypeUmSac((Service.VerPMSISRV.TypeImportUMSAC)(-1));
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
+                    _srvverpmsi.EnregistrerTypeUmSac(Service.VerPMSISRV.TypeImportUMSAC.ValeurNull);
                     this._srvEtape.DevaliderEtapeImportPMSIOUArcanh(EnumEtape.ImportPMSIOuArcanH);
 
                     this._srvIdentification.Enregistrer(Etat.EtabEnCours);
