@@ -307,7 +307,7 @@ namespace Quatevia.ENCC.Aramis
                 ifIdentSej.DsControle = _srvFichier0.ControleCorrespIdentSejour(ifIdentSej.CheminTextBox);
 
                 // Récupérer le nombre de ligne du fichier
-                nbLigneFichier = ((FichierEntreeMCOSrv)_srvFichier0).NbLigne;
+                nbLigneFichier = _srvFichier0.NbLigne;
 
 
                 if (ifIdentSej.DsControle.FichierEnControl.NbErreurB > 0)

@@ -65,7 +65,7 @@ namespace Quatevia.ENCC.Aramis
                 if (cbxPeriode.Items.Count != 1)
                 {
                   cbxPeriode.Items.Clear();
-                  cbxPeriode.Items.Add(new Periode("Période de test " + Convert.ToInt32(Etat.ANNEE_EN_COURS+1), 0, Etat.ANNEE_EN_COURS + 1, true));
+                  cbxPeriode.Items.Add(new Periode("Période de test " + (Etat.ANNEE_EN_COURS+1), 0, Etat.ANNEE_EN_COURS + 1, true));
                 }
               }
 
