@@ -131,14 +131,14 @@ namespace Quatevia.ENCC.Aramis
 			try
 			{
 				string msg = string.Empty;
-				string msgn = "Pour activer l'étape Import des charges directement suivies au séjour, les étapes suivantes doivent être réalisées :\n";
+				string msgEntete = "Pour activer l'étape Import des charges directement suivies au séjour, les étapes suivantes doivent être réalisées :\n";
 
 				msg = _srvEtape.GererMessageEtape(_etapeEnCours);
 
 				if (msg != string.Empty)
 				{
 					//Les étapes requises ne sont pas complètes
-					MessageEnc.MessageError("Etape indisponible", msgn + msg);
+					MessageEnc.MessageError("Etape indisponible", msgEntete + msg);
 				}
 
 				ucChargeSej_Load(this, new EventArgs());  

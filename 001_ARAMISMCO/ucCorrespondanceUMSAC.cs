@@ -116,10 +116,10 @@ namespace Quatevia.ENCC.Aramis
                 IEnumerable<SA> SAMT = _srvCorrespondanceumsac.ListeSAMTAutorise();
 
 
-                foreach (SA U in SAMT)
+                foreach (SA sa in SAMT)
                 {
 
-                    SACAN.Add(U);
+                    SACAN.Add(sa);
                 }
 
                 _lstSAPourCorresp = SACAN;
@@ -280,10 +280,10 @@ namespace Quatevia.ENCC.Aramis
                     _srvCorrespondanceumsac.Nomfichier = "SAISIE MANUELLE DES UM-SA";
                     _dsControl = new dsControle();
                     _dsControl = _srvCorrespondanceumsac.ControleSaisieManuelle(correspondanceUM);
-                    FileInfo fiNomFicCSV = new FileInfo(_repTrav + "UmSac.html");
-                    FileInfo fiNomFicCSV3 = new FileInfo(fiNomFicCSV.FullName.Replace(".html", "_SYNTH.csv"));
+                    FileInfo fiNomFicHtml = new FileInfo(_repTrav + "UmSac.html");
+                    FileInfo fiNomFicCSV = new FileInfo(fiNomFicHtml.FullName.Replace(".html", "_SYNTH.csv"));
 
-                    _srvCorrespondanceumsac.GenererCSVStandard(_dsControl, fiNomFicCSV3.FullName);
+                    _srvCorrespondanceumsac.GenererCSVStandard(_dsControl, fiNomFicCSV.FullName);
 
 
                     bool OK = false;
@@ -307,19 +307,19 @@ namespace Quatevia.ENCC.Aramis
                         try
                         {
                             //Gestion du fichier XML
-                            string NomFichierXML = new FileInfo(fiNomFicCSV.FullName.Replace(".html", ".xml")).FullName;
+                            string NomFichierXML = new FileInfo(fiNomFicHtml.FullName.Replace(".html", ".xml")).FullName;
                             _dsControl.WriteXml(NomFichierXML);
 
                             //Application de la transformation à  l'aide du fichier XSLT
                             XslCompiledTransform myXslTrans = new XslCompiledTransform();
                             myXslTrans.Load(Application.StartupPath + "\\IHM\\Erreur.xslt");
-                            myXslTrans.Transform(NomFichierXML, fiNomFicCSV.FullName);
+                            myXslTrans.Transform(NomFichierXML, fiNomFicHtml.FullName);
                             //Affiche une fenêtre contenant des résultats du contrôle
                             frmReportView reportView = new frmReportView();
                             reportView.ModuleRapport = frmReportView.Module.Erreur;
                             reportView.DataSetXml = _dsControl;
-                            reportView.Nomfichierhtml = fiNomFicCSV;
-                            reportView.NomfichierCSVPerso = fiNomFicCSV3;
+                            reportView.Nomfichierhtml = fiNomFicHtml;
+                            reportView.NomfichierCSVPerso = fiNomFicCSV;
                             //Passage de la datatable erreur ou rapport
                             //NomDataTable = "RAPPORT" ou "ERREUR"
                             reportView.NomDataTable = "ERREUR";
@@ -643,11 +643,11 @@ namespace Quatevia.ENCC.Aramis
                 sw.Close();
             }
             rapport.DonneesRapport = dt;
-            ControlerSrv k = new ControlerSrv();
+            ControlerSrv srvControler = new ControlerSrv();
             _dsControl.RAPPORTS.Clear();
             _dsControl.DATA_RAPPORT.Clear();
 
-            k.AjouterRapportDsControl(ref _dsControl, rapport);
+            srvControler.AjouterRapportDsControl(ref _dsControl, rapport);
 
             //Affiche une fenêtre contenant des résultats du contrôle
             frmReportView reportView = new frmReportView();

@@ -194,7 +194,7 @@ namespace Quatevia.ENCC.Aramis
                 _legSrv = new LEGSrv(period);
 
                 _ctrlLEG = null;
-                EtablissementGeoSrv gc = new EtablissementGeoSrv();
+                EtablissementGeoSrv srvEtabGeo = new EtablissementGeoSrv();
 
                 Etat.EtabEnCours.RepImportPMSI = txtEmplacementSauvegarde.Text;
                 Etat.EtabEnCours.PeriodeMois = period.Mois;
@@ -265,7 +265,7 @@ namespace Quatevia.ENCC.Aramis
                         _ctrlLEG = _legSrv.GenererRapportErreurLEG_MCO(etabGeoTemp.FinessGeo, fileLEG, dicNumSequentielTra);
                     }
 
-                    gc.MAJEtablissementGeo(etabGeoTemp);
+                    srvEtabGeo.MAJEtablissementGeo(etabGeoTemp);
                     Etat.EtabEnCours.SignaturePmsi = etabGeoTemp.SignaturePmsi;
 
                 }
