@@ -138,23 +138,23 @@ namespace Quatevia.ENCC.Aramis
                 {
 
 
-                    if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.NoSejour)
+                    if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.NumeroSejourPmsi)
                     {
                         rdbNumeroSejour.Checked = true;
                     }
 
-                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.AdmSejour)
+                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.NumAdminOuAnonyme)
                     {
                         rdbNumeroAdministratif.Checked = true;
 
                     }
 
-                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.InternSejour)
+                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.NumeroSejourInterne)
                     {
                         rdbNumeroSejourInterne.Checked = true;
 
                     }
-                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.NONE)
+                    else if (Etat.EtabEnCours.IdentSej == TypeIdentSejour.AUCUN)
                     {
                         rdbNumeroSejour.Checked = false;
                         rdbNumeroAdministratif.Checked = false;
@@ -204,12 +204,12 @@ namespace Quatevia.ENCC.Aramis
 
                 if (rdbNumeroSejour.Checked)
                 {
-                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.NoSejour;
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.NumeroSejourPmsi;
                 }
 
                 else if (rdbNumeroAdministratif.Checked)
                 {
-                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.AdmSejour;
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.NumAdminOuAnonyme;
                 }
 
                 else if (rdbNumeroSejourInterne.Checked)
@@ -220,7 +220,7 @@ namespace Quatevia.ENCC.Aramis
                         return;
                     }
 
-                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.InternSejour;
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.NumeroSejourInterne;
 
                     ifIdentSej.GererImportFichier();
 
@@ -278,7 +278,7 @@ namespace Quatevia.ENCC.Aramis
                 }
                 else
                 {
-                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.NONE;
+                    Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
                     _srvIdentification.Enregistrer(Etat.EtabEnCours);
                     _srvEtape.MAJEtape(new Etape(_etapeEnCours, true, false));
                     _srvEtape.ValiderEtape(EnumEtape.Journees);

@@ -328,7 +328,7 @@ namespace Quatevia.ENCC.Aramis
                     Cursor.Current = Cursors.WaitCursor;
                 }
 
-                Etat.EtabEnCours.IdentSej = TypeIdentSejour.NUML;
+                Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
                 _srvEtab.Enregistrer(Etat.EtabEnCours);
                 
                 FichierEntreeMCOSrv.SupprimerDonneesFichierEntree(EnumEtape.ImportationDonneesPMSI);
