@@ -300,8 +300,7 @@ namespace Quatevia.ENCC.Aramis
             {
                 int nbLigneFichier = 0;
 
-                List<FichierImport> lstFichierImport = _srvFicImport.ListeFichierImportInitial();
-                FichierImport fi = lstFichierImport[0];
+                FichierImport fi = _srvFicImport.ListeFichierImportInitial()[0];
 
                 // Lancer les contrôles
                 ifIdentSej.DsControle = _srvFichier0.ControleCorrespIdentSejour(ifIdentSej.CheminTextBox);
