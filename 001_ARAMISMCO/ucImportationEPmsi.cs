@@ -65,7 +65,7 @@ namespace Quatevia.ENCC.Aramis
                 if (cbxPeriode.Items.Count != 1)
                 {
                   cbxPeriode.Items.Clear();
-                  cbxPeriode.Items.Add(new Periode("Période de test " + Convert.ToInt32(Etat.ANNEE_EN_COURS+1), 0, Etat.ANNEE_EN_COURS + 1, true));
+                  cbxPeriode.Items.Add(new Periode("Période de test " + (Etat.ANNEE_EN_COURS+1), 0, Etat.ANNEE_EN_COURS + 1, true));
                 }
               }
 
@@ -194,7 +194,7 @@ namespace Quatevia.ENCC.Aramis
                 _legSrv = new LEGSrv(period);
 
                 _ctrlLEG = null;
-                EtablissementGeoSrv gc = new EtablissementGeoSrv();
+                EtablissementGeoSrv srvEtabGeo = new EtablissementGeoSrv();
 
                 Etat.EtabEnCours.RepImportPMSI = txtEmplacementSauvegarde.Text;
                 Etat.EtabEnCours.PeriodeMois = period.Mois;
@@ -265,7 +265,7 @@ namespace Quatevia.ENCC.Aramis
                         _ctrlLEG = _legSrv.GenererRapportErreurLEG_MCO(etabGeoTemp.FinessGeo, fileLEG, dicNumSequentielTra);
                     }
 
-                    gc.MAJEtablissementGeo(etabGeoTemp);
+                    srvEtabGeo.MAJEtablissementGeo(etabGeoTemp);
                     Etat.EtabEnCours.SignaturePmsi = etabGeoTemp.SignaturePmsi;
 
                 }
@@ -328,7 +328,7 @@ namespace Quatevia.ENCC.Aramis
                     Cursor.Current = Cursors.WaitCursor;
                 }
 
-                Etat.EtabEnCours.IdentSej = TypeIdentSejour.NUML;
+                Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
                 _srvEtab.Enregistrer(Etat.EtabEnCours);
                 
                 FichierEntreeMCOSrv.SupprimerDonneesFichierEntree(EnumEtape.ImportationDonneesPMSI);
