@@ -24,8 +24,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
        
         public override string ToString()
         {           
-            string retour = Finess + ";" + NumSequentiel.ToString() + ";" + TypeDepense.ToString() + ";" + Montant.ToString("#0.##") + ";" + Date + ";" + CodeUCD.ToString();
-            return retour;
+            return Finess + ";" + NumSequentiel.ToString() + ";" + TypeDepense.ToString() + ";" + Montant.ToString("#0.##") + ";" + Date + ";" + CodeUCD.ToString();
         }
 
         public void Dispose()

@@ -9,8 +9,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 
         public override string ToString()
         {
-            string retour = Finess + ";" + NumSequentiel.ToString() + ";" + NbUO.ToString() + ";" + SA;
-            return retour;
+            return Finess + ";" + NumSequentiel.ToString() + ";" + NbUO.ToString() + ";" + SA;
         }
     }
 
@@ -38,8 +37,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 		
 		public override string ToString()
 		{
-			string retour = Finess + ";" + NumSequentiel.ToString() + ";" + NumOrdre.ToString() + ";" + NumUmOuSa.ToString() + ";" + Nb_JourSeances.ToString() + ";" + Siips_Base.ToString() + ";" + Siips_Tech.ToString() + ";" + Siips_Relation.ToString();           
-			return retour;
+			return Finess + ";" + NumSequentiel.ToString() + ";" + NumOrdre.ToString() + ";" + NumUmOuSa.ToString() + ";" + Nb_JourSeances.ToString() + ";" + Siips_Base.ToString() + ";" + Siips_Tech.ToString() + ";" + Siips_Relation.ToString();           
 		}
 	}    
 
@@ -56,8 +54,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 		
         public override string ToString()
         {
-            string retour = Finess + ";" + NumSequentiel.ToString() + ";" + Nb_BP.ToString() + ";" + Nb_RIHN.ToString() + ";" + Nb_HTN.ToString() + ";" + Nb_ValActe.ToString() + ";" + SAMT_Labo;           
-            return retour;
+            return Finess + ";" + NumSequentiel.ToString() + ";" + Nb_BP.ToString() + ";" + Nb_RIHN.ToString() + ";" + Nb_HTN.ToString() + ";" + Nb_ValActe.ToString() + ";" + SAMT_Labo;           
         }
     } 
 
@@ -71,8 +68,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 		
 		public override string ToString()
         {
-            string retour = Finess + ";" + NumSequentiel.ToString() + ";" + Nb_OMEGA.ToString() + ";" + SAC_Rea;           
-            return retour;
+            return Finess + ";" + NumSequentiel.ToString() + ";" + Nb_OMEGA.ToString() + ";" + SAC_Rea;           
         }
     }    
 }

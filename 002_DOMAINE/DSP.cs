@@ -11,14 +11,12 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 		
         public string ToString_IMPORT()
         {
-            string retour = Finess + ";" + IdSejour + ";" + NumOrdre.ToString() + ";" + NbJouS.ToString() + ";" + SA;
-            return retour;
+            return Finess + ";" + IdSejour + ";" + NumOrdre.ToString() + ";" + NbJouS.ToString() + ";" + SA;
         }
 
         public string ToString_Export()
         {
-            string retour = Finess + ";" + NumSequentiel + ";" + NumOrdre.ToString() + ";" + NbJouS.ToString() + ";" + SA + ";" + TypeAut + ";" + UM;
-            return retour;
+            return Finess + ";" + NumSequentiel + ";" + NumOrdre.ToString() + ";" + NbJouS.ToString() + ";" + SA + ";" + TypeAut + ";" + UM;
         }
     }
 }

@@ -10,8 +10,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
         
         public override string ToString()
         {
-            string retour = Finess + ";" + Convert.ToInt32(NumSequentiel) + ";" + NumOrdre.ToString() + ";" + DateEntreeUM + ";" + DateSortieUM;
-            return retour;
+            return Finess + ";" + Convert.ToInt32(NumSequentiel) + ";" + NumOrdre.ToString() + ";" + DateEntreeUM + ";" + DateSortieUM;
         } 
     }
 }

@@ -7,8 +7,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 		
         public override string ToString()
         {
-            string retour = Finess + ";" + IdSejour.ToString() + ";" + TypeSejour.ToString() + ";" + TypeHospit.ToString() + ";" + Admis2008.ToString() + ";" + AdmisDimanche.ToString() + ";" + TypePatient.ToString();           
-            return retour;
+            return Finess + ";" + IdSejour.ToString() + ";" + TypeSejour.ToString() + ";" + TypeHospit.ToString() + ";" + Admis2008.ToString() + ";" + AdmisDimanche.ToString() + ";" + TypePatient.ToString();           
         }
     }
 }

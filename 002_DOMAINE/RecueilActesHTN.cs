@@ -7,8 +7,7 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
     
         public override string ToString()
         {
-            string retour =  CodeActeInterne.ToString() + ";" + LibelleCodeActe.ToString() + ";" + NatureCotation.ToString() + ";" + Nb_Cotation.ToString();           
-            return retour;
+            return CodeActeInterne.ToString() + ";" + LibelleCodeActe.ToString() + ";" + NatureCotation.ToString() + ";" + Nb_Cotation.ToString();           
         }
     }
 }
