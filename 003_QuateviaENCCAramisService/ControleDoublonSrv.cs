@@ -169,7 +169,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist("SEJOURDOUBLON"))
                 {
-                    _listeSejDoublon = TransformerEnListSejourDoublon((List<List<object>>)Etat.BaseEtab.Selection(RequeteMCO.SELECT_SEJOUR_DOUBLON_RSS));
+                    _listeSejDoublon = TransformerEnListSejourDoublon(Etat.BaseEtab.Selection(RequeteMCO.SELECT_SEJOUR_DOUBLON_RSS));
                     return _listeSejDoublon;
                 }
                 else
@@ -190,7 +190,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist("SEJOURDOUBLON"))
                 {
-                    _listeSejDoublon28 = TransformerEnListSejourDoublon((List<List<object>>)Etat.BaseEtab.Selection(RequeteMCO.SELECT_SEJOUR_DOUBLON_28));
+                    _listeSejDoublon28 = TransformerEnListSejourDoublon(Etat.BaseEtab.Selection(RequeteMCO.SELECT_SEJOUR_DOUBLON_28));
                     return _listeSejDoublon28;
                 }
                 else

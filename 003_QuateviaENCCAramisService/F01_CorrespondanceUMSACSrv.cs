@@ -176,7 +176,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             continue;
                         }
 
-                        string[] arrayStr = myLigne.Split(Convert.ToChar(';'));
+                        string[] arrayStr = myLigne.Split(';');
 
                         if (Etat.EtabEnCours.EstMultiFiness && arrayStr.Length != _nbchamp ||
                             !Etat.EtabEnCours.EstMultiFiness && arrayStr.Length != _nbchamp && arrayStr.Length != _nbchamp - 1)

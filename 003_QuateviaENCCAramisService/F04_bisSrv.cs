@@ -311,7 +311,7 @@ namespace Quatevia.ENCC.Aramis.Service
             try
             {
                 if (Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RECUEIL_ACTES_HTN))
-                    return TransformeEnListObj((List<List<Object>>)Etat.BaseEtab.Selection(String.Format(RequeteMCO.SELECT_EXPORT_RECUEIL_ACTES_HTN)));
+                    return TransformeEnListObj(Etat.BaseEtab.Selection(String.Format(RequeteMCO.SELECT_EXPORT_RECUEIL_ACTES_HTN)));
                 else
                     return new List<RecueilActesHTN>();
             }

@@ -497,7 +497,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (Etat.BaseEtab.VerificationTableExist(NomTABLE))
                 {
-                    return TransformeEnListObj((List<List<object>>)(Etat.BaseEtab.Selection(String.Format(RequeteMCO.SELECT_EXPORT_CONSOSOMMUN, NomTABLE))));
+                    return TransformeEnListObj(Etat.BaseEtab.Selection(String.Format(RequeteMCO.SELECT_EXPORT_CONSOSOMMUN, NomTABLE)));
                 }
                 else
                     return new List<ConsoCOMMUN>();
@@ -514,7 +514,7 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 Dictionary<String, ConsoCOMMUN> lstConsoCommun = new Dictionary<String, ConsoCOMMUN>();
                 String request = String.Format(RequeteMCO.SELECT_EXPORT_Tous_DOUBLON_LISSAGE_CONSO, idFichier);
-                return TransformeEnDicoConsoLissage((List<List<object>>)(Etat.BaseEtab.Selection(request)));
+                return TransformeEnDicoConsoLissage(Etat.BaseEtab.Selection(request));
             }
             catch (System.Exception e)
             {

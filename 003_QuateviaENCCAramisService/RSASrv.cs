@@ -70,7 +70,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
                 for (int i = 0; i < f.ChampFormat.Count; i++)
                 {
-                    BaseEtab._cmd.Parameters.Add(BaseEtab.CreerParametreSQL((ChampFormat)f.ChampFormat[i]));
+                    BaseEtab._cmd.Parameters.Add(BaseEtab.CreerParametreSQL(f.ChampFormat[i]));
                 }
 
                 etabGeo.EstDialyseSansSejour = false;
@@ -79,7 +79,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 {
                     for (int i = 0; i < f.ChampFormat.Count; i++)
                     {
-                        ((SQLiteParameter)(BaseEtab._cmd.Parameters[i])).Value = BaseEtab.RecupererValeurParametreSQL((ChampFormat)f.ChampFormat[i], strLigneEnregistrement);
+                        BaseEtab._cmd.Parameters[i].Value = BaseEtab.RecupererValeurParametreSQL(f.ChampFormat[i], strLigneEnregistrement);
                     }
                     BaseEtab._cmd.CommandText = RequeteMCO.INSERTION_RSA;
                     if (f.ChampFormat[5].Valeur.ToString() == "RSSABS" && f.ChampFormat[6].Valeur.ToString().Trim() == "3")

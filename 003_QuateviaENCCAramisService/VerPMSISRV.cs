@@ -184,7 +184,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 CreationTable();
 
                 Format format = new Format();
-                List<List<object>> listeRetour = (List<List<object>>)BaseEtab.Selection(RequeteMCO.SELECT_VERPMSI, format);
+                List<List<object>> listeRetour = BaseEtab.Selection(RequeteMCO.SELECT_VERPMSI, format);
                 foreach (List<object> data in listeRetour)
                     _ListeData.Add(Convert.ToString(data[0]), Convert.ToString(data[1]));
             }
