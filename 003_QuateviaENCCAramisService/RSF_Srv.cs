@@ -57,21 +57,21 @@ namespace Quatevia.ENCC.Aramis.Service
                 f = new StreamReader(fileName, System.Text.Encoding.Default);
                 BaseEtab.DemarrerTransaction();
                 BaseEtab._cmd = BaseEtab._connexion.CreateCommand();
-                const int someRange = 1;
-                int someRange2 = 10, someRange3 = 50;
+                const int posFiness = 1;
+                int posNumSejour = 10, posNumFacture = 50;
                 if (EtabEnCours.Annee == "2017")
                 {
-                    someRange2 = 19;
-                    someRange3 = 59;
+                    posNumSejour = 19;
+                    posNumFacture = 59;
                 }
                 while ((ligne = f.ReadLine()) != null)
                 {
                     if (ligne.Substring(0, 1) == "A")
                     {
                         var formatRSF = new Format();
-                        formatRSF.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, ligne.Substring(someRange, 9).Trim(), null));
-                        formatRSF.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, ligne.Substring(someRange2, 20).Trim(), null));
-                        formatRSF.ChampFormat.Add(new ChampFormat("NumFacture", 0, 0, DbType.String, ligne.Substring(someRange3, 9).Trim(), null));
+                        formatRSF.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, ligne.Substring(posFiness, 9).Trim(), null));
+                        formatRSF.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, ligne.Substring(posNumSejour, 20).Trim(), null));
+                        formatRSF.ChampFormat.Add(new ChampFormat("NumFacture", 0, 0, DbType.String, ligne.Substring(posNumFacture, 9).Trim(), null));
                         listeformat.Add(formatRSF);
                     }
                 }
