@@ -213,7 +213,7 @@ namespace Quatevia.ENCC.Aramis.Service
         {
             StreamReader srCtlFile = null;
 
-            Boolean creationCorrespSejour = false;
+            Boolean erreurFichier = false;
             Boolean ligneCorrespSejourRejetee = false;
 
             int longueurCorrespSejour = 3;
@@ -379,12 +379,12 @@ namespace Quatevia.ENCC.Aramis.Service
                                 _lstCorrespSejour.Add(w_correspSejour);
                         }
 
-                        creationCorrespSejour = creationCorrespSejour || ligneCorrespSejourRejetee;
+                        erreurFichier = erreurFichier || ligneCorrespSejourRejetee;
 
                     }
                 }
 
-                return !creationCorrespSejour;
+                return !erreurFichier;
             }
             catch (AramisBase.SERVICE.ControlerSrv.AnnulationImportException ex)
             {

@@ -44,7 +44,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public dsControle ControleConsoSAMTLabo(string nomfichierOURep)
         {
             Idfichier = (int)TypeFichier.ConsoSAMT_Labo;
-            bool imporOK = false;
+            bool erreurBloquante = false;
             _dsControl = new dsControle();
             _dsControl.FichierEnControl = new FichierImport(Idfichier, nomfichierOURep);
             nomFicDetailErreurs = "ErreurConsoSAMTLabo.csv";
@@ -83,15 +83,15 @@ namespace Quatevia.ENCC.Aramis.Service
                     foreach (FileInfo fichierControl in new DirectoryInfo(nomfichierOURep).GetFiles())
                     {
                         if (ControleFichierConsoSAMTLabo(fichierControl.FullName, Idfichier))
-                            imporOK = imporOK;
+                            erreurBloquante = erreurBloquante;
                         else
-                            imporOK = true;
+                            erreurBloquante = true;
                     }
                 }
                 else
                 {
                     GererMultiFichiers = false;
-                    imporOK = !ControleFichierConsoSAMTLabo(nomfichierOURep, Idfichier);
+                    erreurBloquante = !ControleFichierConsoSAMTLabo(nomfichierOURep, Idfichier);
                 }
 
                 NomFichierImportEnCours = null;
@@ -106,7 +106,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     }
                 }
 
-                if (!imporOK)
+                if (!erreurBloquante)
                 {
                     foreach (LissageConso item in _lstLissage.Values)
                     {
@@ -177,14 +177,14 @@ namespace Quatevia.ENCC.Aramis.Service
                 }
             }
             catch (ControlerSrv.AnnulationImportException)
-            { imporOK = true; }
+            { erreurBloquante = true; }
             catch (Exception e)
             {
                 throw new AramisException(e, "ControleConsoSAMTLabo");
             }
             finally
             {
-                EnregistrerDsControl(_dsControl, imporOK, Nbligne, nomFicDetailErreurs);
+                EnregistrerDsControl(_dsControl, erreurBloquante, Nbligne, nomFicDetailErreurs);
                 ValiderEtapFichier();
             }
             return _dsControl;

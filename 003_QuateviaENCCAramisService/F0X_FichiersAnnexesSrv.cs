@@ -48,7 +48,7 @@ namespace Quatevia.ENCC.Aramis.Service
         public dsControle ControleAnnexe(string nomfichier)
         {
             Idfichier = 10;
-            bool ControleOK = false;
+            bool erreurBloquante = false;
             _dsControl = new dsControle();
             _dsControl.FichierEnControl = new Quatevia.ENCC.AramisBase.DOMAINE.FichierImport(Idfichier, nomfichier);
             nomFicDetailErreurs = "ErreurFichiersAnnexes.csv";
@@ -67,24 +67,24 @@ namespace Quatevia.ENCC.Aramis.Service
                     foreach (System.IO.FileInfo fichierCtrlEnCours in (new DirectoryInfo(nomfichier)).GetFiles())
                     {
                         if (ControleFichierAnnexe(fichierCtrlEnCours.FullName, Idfichier) == false)
-                            ControleOK = true;
+                            erreurBloquante = true;
                         else
-                            ControleOK = ControleOK;
+                            erreurBloquante = erreurBloquante;
                     }
                 }
                 else
                 {
                     GererMultiFichiers = false;
-                    ControleOK = !ControleFichierAnnexe(nomfichier, Idfichier);
+                    erreurBloquante = !ControleFichierAnnexe(nomfichier, Idfichier);
                 }
                 NomFichierImportEnCours = null;
 
-                if (!ControleOK)
+                if (!erreurBloquante)
                     Enregistrer(_lstInfoProg);
             }
             catch (ControlerSrv.AnnulationImportException)
             {
-                ControleOK = true;
+                erreurBloquante = true;
             }
             catch (Exception ex)
             {
@@ -92,7 +92,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             finally
             {
-                EnregistrerDsControl(_dsControl, ControleOK, Nbligne, nomFicDetailErreurs);
+                EnregistrerDsControl(_dsControl, erreurBloquante, Nbligne, nomFicDetailErreurs);
                 ValiderEtapFichier();
             }
             return _dsControl;
@@ -120,7 +120,7 @@ namespace Quatevia.ENCC.Aramis.Service
             int idxAdmis2008 = 4;
             int idxAdmisDimanche = 5;
             int idxTypePatient = 6;
-            bool typeimport = false;
+            bool erreurFichier = false;
             string strLigne = null;
             int ligneTmp = 0;
 
@@ -146,7 +146,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 return true;
                             }
                             AjouterErreurDsControl(ref _dsControl, "CG001", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG001, strLigne, true, ligneTmp);
-                            typeimport = true;
+                            erreurFichier = true;
                         }
                         else
                         {
@@ -267,11 +267,11 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
                             // une seule erreur suffit pour déterminer que le fichier est KO. On évite au casté dû au fonctionnement du OU
                             // pour toutes les lignes du fichier
-                            typeimport |= ErreurLignee;
+                            erreurFichier |= ErreurLignee;
                         }
                     }
                 }
-                return (typeimport == false); ;
+                return (erreurFichier == false); ;
             }
             catch (ControlerSrv.AnnulationImportException)
             {
