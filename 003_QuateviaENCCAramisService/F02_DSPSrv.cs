@@ -251,7 +251,7 @@ namespace Quatevia.ENCC.Aramis.Service
             int champobligatoire = 0;
 
             // Nombre de champs d'une ligne complète (avec le Finess)
-            int tabfinessOnly = 5;
+            int nbChampAttendu = 5;
 
             int tabFiness = 0;
             int tabIdSejour = 1;
@@ -290,15 +290,15 @@ namespace Quatevia.ENCC.Aramis.Service
                         }
                         string[] tab = ligne.Split(';');
                         //Établissement Multi Finess
-                        if ((Etat.EtabEnCours.EstMultiFiness && tab.Length != tabfinessOnly)
-                            || (!Etat.EtabEnCours.EstMultiFiness && (tab.Length != tabfinessOnly
-                            && tab.Length != (tabfinessOnly - 1))))
+                        if ((Etat.EtabEnCours.EstMultiFiness && tab.Length != nbChampAttendu)
+                            || (!Etat.EtabEnCours.EstMultiFiness && (tab.Length != nbChampAttendu
+                            && tab.Length != (nbChampAttendu - 1))))
                         {
                             this.AjouterErreurDsControl(ref this._dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligne, true, ctrLigne);
                             ligneErr = true;
                         }
                         if (!Etat.EtabEnCours.EstMultiFiness
-                            && (tab.Length == (tabfinessOnly - 1)))
+                            && (tab.Length == (nbChampAttendu - 1)))
                         {
                             tabIdSejour = 0;
                             tabNumO = 1;
@@ -309,7 +309,7 @@ namespace Quatevia.ENCC.Aramis.Service
                         {
                             Utils.TransformationParametre(ref tab, ref ligne);
 
-                            if (tab.Length == tabfinessOnly
+                            if (tab.Length == nbChampAttendu
                                 && !Etat.EtabEnCours.EstFinessGere(tab[tabFiness]))
                             {
                                 this.AjouterErreurDsControl(ref this._dsControl, "CG008", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG008, ligne, true, ctrLigne);
@@ -317,7 +317,7 @@ namespace Quatevia.ENCC.Aramis.Service
                             }
 
                             string finess = Etat.EtabEnCours.FINESS;
-                            if (tab.Length == tabfinessOnly)
+                            if (tab.Length == nbChampAttendu)
                                 finess = tab[tabFiness];
                             _dsp.Finess = finess;
 

@@ -163,7 +163,7 @@ namespace Quatevia.ENCC.Aramis.Service
             String ligneencours = null;
             int compteurligne = 0;
 
-            int resultLigneDataSet = 4;
+            int nbChampAttendu = 4;
 
             int idxIDFINESS = 0;
             int idxIDSEJOUR = 1;
@@ -203,14 +203,14 @@ namespace Quatevia.ENCC.Aramis.Service
                         String[] param = ligneencours.Split(';');
 
 
-                        if ((Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet)
-                        || (!Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet && param.Length != resultLigneDataSet - 1))
+                        if ((Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu)
+                        || (!Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu && param.Length != nbChampAttendu - 1))
                         {
                             AjouterErreurDsControl(ref _dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligneencours, true, compteurligne);
                             _erreurbloquante = true;
                         }
 
-                        if (!Etat.EtabEnCours.EstMultiFiness && param.Length == resultLigneDataSet - 1)
+                        if (!Etat.EtabEnCours.EstMultiFiness && param.Length == nbChampAttendu - 1)
                         {
                             idxIDSEJOUR = 0;
                             idxNB_OMEGA = 1;
@@ -223,7 +223,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
 
                             //Controle du FINESS
-                            if (param.Length == resultLigneDataSet)
+                            if (param.Length == nbChampAttendu)
                             {
                                 if (!Etat.EtabEnCours.EstFinessGere(param[idxIDFINESS]))
                                 {
@@ -232,7 +232,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                             }
                             string finess = Etat.EtabEnCours.FINESS;
-                            if (param.Length == resultLigneDataSet)
+                            if (param.Length == nbChampAttendu)
                             {
                                 finess = param[idxIDFINESS];
                             }
