@@ -101,9 +101,9 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 int intTailleAutreChamp = 238;
 
-                int intDureeTotSejour = 50;
-                int intDureeTotSejourLng = 2;
-                int intNombreUM = Convert.ToInt32(LigneRSA.Substring(intDureeTotSejour, intDureeTotSejourLng));
+                int intNombreUMDansALPC = 50;
+                int intNombreUMLng = 2;
+                int intNombreUM = Convert.ToInt32(LigneRSA.Substring(intNombreUMDansALPC, intNombreUMLng));
 
                 int intDureeTotSejourUMDansALPC = 130;
                 int intDureeTotSejourUMLng = 1;
