@@ -34,8 +34,8 @@ namespace Quatevia.ENCC.Aramis.Service
             _idfichier = 0;
             _dsControl = new AramisBase.SERVICE.dsControle();
             _dsControl.FichierEnControl = new AramisBase.DOMAINE.FichierImport(_idfichier, nomfichierOURep);
-            String msgException = "ErreurIdentSejour.csv";
-            VerifierFichierDetailErreurOuvert(_nomRepFichiers + msgException);
+            String nomFicDetailErreurs = "ErreurIdentSejour.csv";
+            VerifierFichierDetailErreurOuvert(_nomRepFichiers + nomFicDetailErreurs);
 
             RepertoireVide(nomfichierOURep);
             RSSSrv rssSrv = new RSSSrv();
@@ -72,9 +72,9 @@ namespace Quatevia.ENCC.Aramis.Service
                 {
                     DirectoryInfo infodir = new DirectoryInfo(nomfichierOURep);
                     GererMultiFichiers = infodir.GetFiles().Length > 1;
-                    foreach (FileInfo fileSortie in infodir.GetFiles())
+                    foreach (FileInfo fichier in infodir.GetFiles())
                     {
-                        if (ControleFichierIdentSejour(fileSortie.FullName))
+                        if (ControleFichierIdentSejour(fichier.FullName))
                         {
                             debutboucle = ++Nbligne < debutboucle ? Nbligne : debutboucle;
                             finboucle = Nbligne-- > finboucle ? Nbligne : finboucle;
@@ -202,7 +202,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             finally
             {
-                EnregistrerDsControl(_dsControl, erreur, Nbligne, msgException);
+                EnregistrerDsControl(_dsControl, erreur, Nbligne, nomFicDetailErreurs);
             }
 
             return _dsControl;

@@ -330,15 +330,15 @@ namespace Quatevia.ENCC.Aramis.Service
             List<RecueilActesHTN> lst = new List<RecueilActesHTN>();
             try
             {
-                foreach (List<Object> BSLigne in list)
+                foreach (List<Object> ligne in list)
                 {
-                    RecueilActesHTN bs = new RecueilActesHTN();
-                    bs.CodeActeInterne = Convert.ToString(BSLigne[0]);
-                    bs.LibelleCodeActe = Convert.ToString(BSLigne[1]);
-                    bs.NatureCotation = Convert.ToString(BSLigne[2]);
-                    bs.Nb_Cotation = Convert.ToDecimal(BSLigne[3]);
+                    RecueilActesHTN recueil = new RecueilActesHTN();
+                    recueil.CodeActeInterne = Convert.ToString(ligne[0]);
+                    recueil.LibelleCodeActe = Convert.ToString(ligne[1]);
+                    recueil.NatureCotation = Convert.ToString(ligne[2]);
+                    recueil.Nb_Cotation = Convert.ToDecimal(ligne[3]);
 
-                    lst.Add(bs);
+                    lst.Add(recueil);
 
                 }
             }

@@ -515,27 +515,27 @@ namespace Quatevia.ENCC.Aramis.Service
             try
             {
                 CreationTableLissage();
-                List<Format> lstEntetsADelete = new List<Format>();
+                List<Format> formats = new List<Format>();
                 Etat.BaseEtab.Selection(string.Format(RequeteMCO.DELETE_LISSAGE_CONSO, Ident));
-                foreach (LissageConso valeursEntete in lstLissage)
+                foreach (LissageConso lis in lstLissage)
                 {
-                    Format entetes = new Format();
-                    entetes.ChampFormat.Add(new ChampFormat("Identifiant", 0, 0, DbType.Int32, valeursEntete.IdFichier));
-                    entetes.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, valeursEntete.Finess));
-                    entetes.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, valeursEntete.NumSejour));
-                    entetes.ChampFormat.Add(new ChampFormat("NumAdmin", 0, 0, DbType.String, valeursEntete.NumAdmin));
-                    entetes.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, valeursEntete.TypeSA));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis1", 0, 0, DbType.Int32, valeursEntete.NbLis1));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis2", 0, 0, DbType.Int32, valeursEntete.NbLis2));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis3", 0, 0, DbType.Int32, valeursEntete.NbLis3));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis4", 0, 0, DbType.Int32, valeursEntete.NbLis4));
-                    entetes.ChampFormat.Add(new ChampFormat("AffectationInitiale", 0, 0, DbType.Int32, valeursEntete.AffectationInitiale));
+                    Format format = new Format();
+                    format.ChampFormat.Add(new ChampFormat("Identifiant", 0, 0, DbType.Int32, lis.IdFichier));
+                    format.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, lis.Finess));
+                    format.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, lis.NumSejour));
+                    format.ChampFormat.Add(new ChampFormat("NumAdmin", 0, 0, DbType.String, lis.NumAdmin));
+                    format.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, lis.TypeSA));
+                    format.ChampFormat.Add(new ChampFormat("NbLis1", 0, 0, DbType.Int32, lis.NbLis1));
+                    format.ChampFormat.Add(new ChampFormat("NbLis2", 0, 0, DbType.Int32, lis.NbLis2));
+                    format.ChampFormat.Add(new ChampFormat("NbLis3", 0, 0, DbType.Int32, lis.NbLis3));
+                    format.ChampFormat.Add(new ChampFormat("NbLis4", 0, 0, DbType.Int32, lis.NbLis4));
+                    format.ChampFormat.Add(new ChampFormat("AffectationInitiale", 0, 0, DbType.Int32, lis.AffectationInitiale));
 
-                    lstEntetsADelete.Add(entetes);
+                    formats.Add(format);
                 }
 
                 if (!Etat.BaseEtab.Insertion(string.Format(RequeteMCO.INSERTION_LISSAGE_CONSO
-                    , RequeteMCO.TABLE_LISSAGE_CONSO), lstEntetsADelete))
+                    , RequeteMCO.TABLE_LISSAGE_CONSO), formats))
                 {
                     throw new Exception(String.Format(Message.ERREUR_INSERTION_TABLE,
                         string.Format(RequeteMCO.INSERTION_LISSAGE_CONSO, RequeteMCO.TABLE_LISSAGE_CONSO)));

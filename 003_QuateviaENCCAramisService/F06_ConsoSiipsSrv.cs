@@ -381,12 +381,12 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                                 else
                                 {
-                                    var idatronne = ControlerIdentifiantPMSI(_finess, LaLigne[iIdSejour].ToUpper(), ligne, nbLigneFichReelTrt, ref _dsControl, ref erreurLigne);
+                                    var idTrouve = ControlerIdentifiantPMSI(_finess, LaLigne[iIdSejour].ToUpper(), ligne, nbLigneFichReelTrt, ref _dsControl, ref erreurLigne);
 
-                                    if (!string.IsNullOrEmpty(idatronne))
+                                    if (!string.IsNullOrEmpty(idTrouve))
                                     {
-                                        consoSiips.IdSejour = idatronne;
-                                        consoSiips.NumSequentiel = ListIdentifiantPMSI[string.Concat(_finess, "|", idatronne)].NumSequentiel;
+                                        consoSiips.IdSejour = idTrouve;
+                                        consoSiips.NumSequentiel = ListIdentifiantPMSI[string.Concat(_finess, "|", idTrouve)].NumSequentiel;
                                     }
                                 }
 
