@@ -82,9 +82,9 @@ namespace Quatevia.ENCC.Aramis.Service
                 {
                     DirectoryInfo di = new DirectoryInfo(nomfichier);
                     GererMultiFichiers = di.GetFiles().Length > 1;
-                    foreach (var dir in di.GetFiles())
+                    foreach (var fic in di.GetFiles())
                     {
-                        if (ControlerFichierConsoSAMXRea(dir.FullName, this.Idfichier))
+                        if (ControlerFichierConsoSAMXRea(fic.FullName, this.Idfichier))
                             _erreurbloquante = _erreurbloquante;
                         else
                             _erreurbloquante = true;
