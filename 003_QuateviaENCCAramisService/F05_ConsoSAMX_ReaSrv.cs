@@ -320,7 +320,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                             leLissage.NumAdmin = item.NumAdmin;
                                             leLissage.TypeSA = consoSAMX.SAC_Rea;
                                             leLissage.NbLis2 = consoSAMX.Nb_OMEGA;
-                                            leLissage.AffectationInitiale = 1;
+                                            leLissage.AffectationInitiale = (int)TypeAffectationInitiale.Simple;
                                             leLissage.Compteur = 1; // Quand le compteur sera égal à 1 alors il n'y a pas de lissage à prévoir
                                             _lstLissage.Add(leidentifant, leLissage);
                                         }

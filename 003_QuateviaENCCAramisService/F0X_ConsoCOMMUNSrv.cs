@@ -348,7 +348,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                     lis.NumAdmin = s.NumAdmin;
                                     lis.TypeSA = consoCommun.SA;
                                     lis.NbLis1 = consoCommun.NbUO;
-                                    lis.AffectationInitiale = 1;
+                                    lis.AffectationInitiale = (int)TypeAffectationInitiale.Simple;
                                     lis.Compteur = 1;
                                     _lstLissage.Add(key,lis);
                                 }
