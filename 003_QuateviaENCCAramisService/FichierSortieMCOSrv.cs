@@ -714,13 +714,13 @@ namespace Quatevia.ENCC.Aramis.Service
                 urlsamtlabo = _repExport + nomfichiersamtlabo;
 
                 sw = new System.IO.StreamWriter(urlsamtlabo, false, Encoding.Default);
-                if (_listeFicImp[4].ImportOK)
+                if (_listeFicImp[(int)TypeFichier.ConsoSAMT_Labo].ImportOK)
                 {
                     F04_ConsoSAMT_LaboSrv fSrv = new F04_ConsoSAMT_LaboSrv();
                     List<ConsoSAMT_Labo> lignesSamtLabo = fSrv.ExportDonnees();
 
-                    bool lissageExiste = F0X_ConsoCOMMUNSrv.LissageConsoExiste(4);
-                    Dictionary<string, ConsoSAMT_Labo> dicoLissage = fSrv.ExportTousDoublonsPourLissage(4);
+                    bool lissageExiste = F0X_ConsoCOMMUNSrv.LissageConsoExiste((int)TypeFichier.ConsoSAMT_Labo);
+                    Dictionary<string, ConsoSAMT_Labo> dicoLissage = fSrv.ExportTousDoublonsPourLissage((int)TypeFichier.ConsoSAMT_Labo);
                     foreach (ConsoSAMT_Labo ligne in lignesSamtLabo)
                     {
                         if (lissageExiste)
