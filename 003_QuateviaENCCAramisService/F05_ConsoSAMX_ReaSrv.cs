@@ -82,9 +82,9 @@ namespace Quatevia.ENCC.Aramis.Service
                 {
                     DirectoryInfo di = new DirectoryInfo(nomfichier);
                     GererMultiFichiers = di.GetFiles().Length > 1;
-                    foreach (var dir in di.GetFiles())
+                    foreach (var fic in di.GetFiles())
                     {
-                        if (ControlerFichierConsoSAMXRea(dir.FullName, this.Idfichier))
+                        if (ControlerFichierConsoSAMXRea(fic.FullName, this.Idfichier))
                             _erreurbloquante = _erreurbloquante;
                         else
                             _erreurbloquante = true;
@@ -163,7 +163,7 @@ namespace Quatevia.ENCC.Aramis.Service
             String ligneencours = null;
             int compteurligne = 0;
 
-            int resultLigneDataSet = 4;
+            int nbChampAttendu = 4;
 
             int idxIDFINESS = 0;
             int idxIDSEJOUR = 1;
@@ -203,14 +203,14 @@ namespace Quatevia.ENCC.Aramis.Service
                         String[] param = ligneencours.Split(';');
 
 
-                        if ((Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet)
-                        || (!Etat.EtabEnCours.EstMultiFiness && param.Length != resultLigneDataSet && param.Length != resultLigneDataSet - 1))
+                        if ((Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu)
+                        || (!Etat.EtabEnCours.EstMultiFiness && param.Length != nbChampAttendu && param.Length != nbChampAttendu - 1))
                         {
                             AjouterErreurDsControl(ref _dsControl, "CG002", Quatevia.ENCC.AramisBase.SERVICE.Controle.LIB_CG002, ligneencours, true, compteurligne);
                             _erreurbloquante = true;
                         }
 
-                        if (!Etat.EtabEnCours.EstMultiFiness && param.Length == resultLigneDataSet - 1)
+                        if (!Etat.EtabEnCours.EstMultiFiness && param.Length == nbChampAttendu - 1)
                         {
                             idxIDSEJOUR = 0;
                             idxNB_OMEGA = 1;
@@ -223,7 +223,7 @@ namespace Quatevia.ENCC.Aramis.Service
 
 
                             //Controle du FINESS
-                            if (param.Length == resultLigneDataSet)
+                            if (param.Length == nbChampAttendu)
                             {
                                 if (!Etat.EtabEnCours.EstFinessGere(param[idxIDFINESS]))
                                 {
@@ -232,7 +232,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                 }
                             }
                             string finess = Etat.EtabEnCours.FINESS;
-                            if (param.Length == resultLigneDataSet)
+                            if (param.Length == nbChampAttendu)
                             {
                                 finess = param[idxIDFINESS];
                             }
@@ -320,7 +320,7 @@ namespace Quatevia.ENCC.Aramis.Service
                                             leLissage.NumAdmin = item.NumAdmin;
                                             leLissage.TypeSA = consoSAMX.SAC_Rea;
                                             leLissage.NbLis2 = consoSAMX.Nb_OMEGA;
-                                            leLissage.AffectationInitiale = 1;
+                                            leLissage.AffectationInitiale = (int)TypeAffectationInitiale.Simple;
                                             leLissage.Compteur = 1; // Quand le compteur sera égal à 1 alors il n'y a pas de lissage à prévoir
                                             _lstLissage.Add(leidentifant, leLissage);
                                         }
@@ -515,27 +515,27 @@ namespace Quatevia.ENCC.Aramis.Service
             try
             {
                 CreationTableLissage();
-                List<Format> lstEntetsADelete = new List<Format>();
+                List<Format> formats = new List<Format>();
                 Etat.BaseEtab.Selection(string.Format(RequeteMCO.DELETE_LISSAGE_CONSO, Ident));
-                foreach (LissageConso valeursEntete in lstLissage)
+                foreach (LissageConso lis in lstLissage)
                 {
-                    Format entetes = new Format();
-                    entetes.ChampFormat.Add(new ChampFormat("Identifiant", 0, 0, DbType.Int32, valeursEntete.IdFichier));
-                    entetes.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, valeursEntete.Finess));
-                    entetes.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, valeursEntete.NumSejour));
-                    entetes.ChampFormat.Add(new ChampFormat("NumAdmin", 0, 0, DbType.String, valeursEntete.NumAdmin));
-                    entetes.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, valeursEntete.TypeSA));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis1", 0, 0, DbType.Int32, valeursEntete.NbLis1));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis2", 0, 0, DbType.Int32, valeursEntete.NbLis2));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis3", 0, 0, DbType.Int32, valeursEntete.NbLis3));
-                    entetes.ChampFormat.Add(new ChampFormat("NbLis4", 0, 0, DbType.Int32, valeursEntete.NbLis4));
-                    entetes.ChampFormat.Add(new ChampFormat("AffectationInitiale", 0, 0, DbType.Int32, valeursEntete.AffectationInitiale));
+                    Format format = new Format();
+                    format.ChampFormat.Add(new ChampFormat("Identifiant", 0, 0, DbType.Int32, lis.IdFichier));
+                    format.ChampFormat.Add(new ChampFormat("Finess", 0, 0, DbType.String, lis.Finess));
+                    format.ChampFormat.Add(new ChampFormat("NumSejour", 0, 0, DbType.String, lis.NumSejour));
+                    format.ChampFormat.Add(new ChampFormat("NumAdmin", 0, 0, DbType.String, lis.NumAdmin));
+                    format.ChampFormat.Add(new ChampFormat("NumSA", 0, 0, DbType.String, lis.TypeSA));
+                    format.ChampFormat.Add(new ChampFormat("NbLis1", 0, 0, DbType.Int32, lis.NbLis1));
+                    format.ChampFormat.Add(new ChampFormat("NbLis2", 0, 0, DbType.Int32, lis.NbLis2));
+                    format.ChampFormat.Add(new ChampFormat("NbLis3", 0, 0, DbType.Int32, lis.NbLis3));
+                    format.ChampFormat.Add(new ChampFormat("NbLis4", 0, 0, DbType.Int32, lis.NbLis4));
+                    format.ChampFormat.Add(new ChampFormat("AffectationInitiale", 0, 0, DbType.Int32, lis.AffectationInitiale));
 
-                    lstEntetsADelete.Add(entetes);
+                    formats.Add(format);
                 }
 
                 if (!Etat.BaseEtab.Insertion(string.Format(RequeteMCO.INSERTION_LISSAGE_CONSO
-                    , RequeteMCO.TABLE_LISSAGE_CONSO), lstEntetsADelete))
+                    , RequeteMCO.TABLE_LISSAGE_CONSO), formats))
                 {
                     throw new Exception(String.Format(Message.ERREUR_INSERTION_TABLE,
                         string.Format(RequeteMCO.INSERTION_LISSAGE_CONSO, RequeteMCO.TABLE_LISSAGE_CONSO)));
