@@ -75,7 +75,7 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 sw.WriteLine("Code;Libellé;Ligne;Bloquant;N° ligne");
                 foreach (DataRow r in ds.ERREUR.Rows)
                     sw.WriteLine(string.Join(";", r["CODE"], Csv(r["LIBELLE"]), Csv(r["LIGNE"]), OuiNon(r["BLOQUANT"]),
-                        (int)r["NUM_LIGNE"] < 0 ? (object)"" : r["NUM_LIGNE"]));
+                        (int)r["NUM_LIGNE"] < 0 ? "" : r["NUM_LIGNE"]));
             }
             FichierImport f = ds.FichierEnControl;
             f.ImportOK = !erreurBloquante;
