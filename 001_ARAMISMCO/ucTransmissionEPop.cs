@@ -314,7 +314,7 @@ namespace Quatevia.ENCC.Aramis
                 if ((Etat.ChampPMSI == champPMSI.SANTEPUB) &&
                     (Etat.EtabEnCours != null) && Etat.EtabEnCours.ParticipationEnc)
                 {
-                    if ((new F03_ConsoSAMT_HorsLAboSrv()).FichierObligatoire())
+                    if (new F03_ConsoSAMT_HorsLAboSrv().FichierObligatoire())
                     {
                         strListFicItems = "- Fichier 3: Consommation des UO par séjour et SAMT hors laboratoire, alors qu'au moins une SAMT hors laboratoire a été déclarée dans ARCAnH \n";
                     }
