@@ -270,6 +270,11 @@ namespace Quatevia.ENCC.Aramis.Service
                             champNumSejourPmsiCorrespSejour = 0;
                             champNumSejourInterneCorrespSejour = 1;
                         }
+                        else
+                        {
+                            champNumSejourPmsiCorrespSejour = 1;
+                            champNumSejourInterneCorrespSejour = 2;
+                        }
 
                         if (!ligneCorrespSejourRejetee)
                         {

@@ -190,6 +190,11 @@ namespace Quatevia.ENCC.Aramis.Service
                             iIndUM = 0;
                             iIndSej = 1;
                         }
+                        else
+                        {
+                            iIndUM = 1;
+                            iIndSej = 2;
+                        }
 
                         if (!bBloquant)
                         {

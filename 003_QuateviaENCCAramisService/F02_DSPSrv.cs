@@ -212,7 +212,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     dt.Columns.Add("N° Identifiant séjour");
                     dt.Columns.Add("Somme des durées partielles/nombre de séances");
                     dt.Columns.Add("Durée totale/nombre de séance du RSA");
-                    dt.Columns.Add("Différence nombre journées/séances");
+                    dt.Columns.Add("Différence nombre journées/séances", typeof(int));
                     foreach (string idsejour in lstidsejourErrDSP)
                     {
                         int dureeDSP = this._totalJouSparIdSejour_fichier[idsejour];
@@ -304,6 +304,13 @@ namespace Quatevia.ENCC.Aramis.Service
                             tabNumO = 1;
                             tabNbjouS = 2;
                             tabSA = 3;
+                        }
+                        else
+                        {
+                            tabIdSejour = 1;
+                            tabNumO = 2;
+                            tabNbjouS = 3;
+                            tabSA = 4;
                         }
                         if (!ligneErr)
                         {

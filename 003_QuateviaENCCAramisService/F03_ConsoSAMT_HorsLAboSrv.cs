@@ -17,7 +17,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 NomTypeSALibelle = "SAMT hors labo";
                 IdFichier_renseigne = 3;
                 nomFicDetailErreurs = "ErreurConsoUOSAMTHorsLabo.csv";
-                RegexSA_OK = @"^932\d{0,17}|^9331\d{0,16}|^9332\d{0,16}$";
+                RegexSA_OK = @"^(932\d{0,17}|9331\d{0,16}|9332\d{0,16})$";
                 //9323 est la notion SAMT Labo, les 932 autres sont des SAMTHors Labo
                 RegexSA_Exclu = @"^9323\d{0,16}$";
 

@@ -258,6 +258,15 @@ namespace Quatevia.ENCC.Aramis.Service
                         idxnbacte = 4; // valeur de l'acte complémentaire
                         idxSA = 5;//Indice dans la tableau du numero de la SA
                     }
+                    else
+                    {
+                        idxidentiteSejour = 1;
+                        idxnbb = 2;
+                        idxnbrihn = 3;
+                        idxhtn = 4;
+                        idxnbacte = 5;
+                        idxSA = 6;
+                    }
                     #endregion
 
                     if (!ligneErreur)

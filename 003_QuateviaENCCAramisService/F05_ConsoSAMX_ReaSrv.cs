@@ -216,6 +216,12 @@ namespace Quatevia.ENCC.Aramis.Service
                             idxNB_OMEGA = 1;
                             idxSA = 2;
                         }
+                        else
+                        {
+                            idxIDSEJOUR = 1;
+                            idxNB_OMEGA = 2;
+                            idxSA = 3;
+                        }
                         if (!_erreurbloquante)
                         {
                             //Deuxieme pour "nettoyer" les donnée des blancs inutiles

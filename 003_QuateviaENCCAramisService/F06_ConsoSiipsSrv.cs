@@ -346,6 +346,10 @@ namespace Quatevia.ENCC.Aramis.Service
                             {
                                 iIdSejour = 0; iNumUMorSA = 2; iNumOrdre = 1; iNbJourSeances = 3; iPoint_SIIPS_BASE = 4; iPoint_SIIPS_TECH = 5; iPoint_SIIPS_REL = 6;
                             }
+                            else
+                            {
+                                iIdSejour = 1; iNumUMorSA = 3; iNumOrdre = 2; iNbJourSeances = 4; iPoint_SIIPS_BASE = 5; iPoint_SIIPS_TECH = 6; iPoint_SIIPS_REL = 7;
+                            }
 
                             if (!erreurLigne)
                             {

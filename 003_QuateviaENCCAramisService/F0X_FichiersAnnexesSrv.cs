@@ -168,6 +168,15 @@ namespace Quatevia.ENCC.Aramis.Service
                                 idxAdmisDimanche = 4;
                                 idxTypePatient = 5;
                             }
+                            else
+                            {
+                                idxSejourValeur = 1;
+                                idxTypeSejour = 2;
+                                idxTypeHospit = 3;
+                                idxAdmis2008 = 4;
+                                idxAdmisDimanche = 5;
+                                idxTypePatient = 6;
+                            }
                             if (!ErreurLignee)
                             {
                                 //Contrôle du FINESS

@@ -130,6 +130,10 @@ namespace Quatevia.ENCC.Aramis.Service
                     throw new AramisInfoException("Le répertoire choisi est vide, aucun fichier à importer.", "Répertoire vide");
                 }
             }
+            catch (AramisInfoException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 throw new AramisException(ex, "RepertoireVide");

@@ -82,7 +82,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 }
 
                 resultat.Add(chemRtc);
-                new FichierImportSrv().RecupererFichierImporter();
+                _listeFicImp = _srvFicImport.RecupererFichierImporter();
                 resultat.Add(GenererFichier2_Dsp(_prefFichierEnc + "dsp"));
                 resultat.Add(GenererFichier3_SamtHorsLabo(_prefFichierEnc + "uomt"));
                 resultat.Add(GenererFichier4_SamtLabo(_prefFichierEnc + "uolabo"));

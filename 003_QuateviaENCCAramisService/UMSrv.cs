@@ -40,7 +40,8 @@ namespace Quatevia.ENCC.Aramis.Service
             {
                 if (BaseEtab.VerificationTableExist(RequeteMCO.TABLE_RSA_UM))
                 {
-                    BaseEtab.DropTable(string.Format(Requete.DROP_TABLE, RequeteMCO.TABLE_RSA_UM));
+                    if (!BaseEtab.DropTable(string.Format(Requete.DROP_TABLE, RequeteMCO.TABLE_RSA_UM)))
+                        throw new Exception(string.Format(Message.ERREUR_DROP_TABLE, RequeteMCO.TABLE_RSA_UM));
                 }
             }
             catch (Exception e)

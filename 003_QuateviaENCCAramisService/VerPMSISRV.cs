@@ -164,7 +164,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 format.ChampFormat.Add(new ChampFormat("Valeur", 0, 0, System.Data.DbType.String, valeur));
 
                 if (!BaseEtab.ExecuterRequete(RequeteMCO.INSERTION_VERPMSI, format))
-                    throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, RequeteMCO.CREATION_TABLE_VERPMSI));
+                    throw new Exception(string.Format(Message.ERREUR_INSERTION_TABLE, RequeteMCO.INSERTION_VERPMSI));
             }
             catch (Exception ex)
             {

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Quatevia.ENCC.Aramis.Service;
+using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Xunit;
@@ -117,6 +118,30 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(new[] { "F6-C11:1" }, Controler(f6, "S0001;1;999999;4;10;45;4"));
         }
 
+        private static readonly Dictionary<int, Func<string, dsControle>> Controles = new Dictionary<int, Func<string, dsControle>> {
+            { 1, f => new F01_CorrespondanceUMSACSrv().ControleUMSAC(f) }, { 2, f => new F02_DSPSrv().ControlerDSP(f) },
+            { 3, f => new F03_ConsoSAMT_HorsLAboSrv().ControlerConsoCOMMUM(f) }, { 4, f => new F04_ConsoSAMT_LaboSrv().ControleConsoSAMTLabo(f) },
+            { 41, f => new F04_bisSrv().ControlerActesHTN(f) }, { 5, f => new F05_ConsoSAMX_ReaSrv().ControlerConsoSAMXRea(f) },
+            { 6, f => new F06_ConsoSiipsSrv().ControleConsoSiips(f) }, { 10, f => new F0X_FichiersAnnexesSrv().ControleAnnexe(f) } };
+
+        /// <summary>Mono-FINESS : une ligne sans la colonne FINESS ne décale pas la lecture des lignes suivantes, qui l'ont</summary>
+        [Theory]
+        [InlineData(4, "S0001;10;2;1;3;932311", "{0};S0002;10;2;1;3;932311")]
+        [InlineData(5, "S0001;7;933311", "{0};S0002;7;933311")]
+        [InlineData(6, "S0001;1;U1;4;10;4;4", "{0};S0002;1;U1;1;10;4;4")]
+        [InlineData(10, "S0001;01;02;;01;03", "{0};S0002;01;02;;01;03")]
+        public void LigneSansFinessPuisLignesAvecFiness(int numero, params string[] lignes)
+        {
+            string finess = (110000200 + numero).ToString();
+            Preparer(finess, new SA { Numero = "933311", Nom = "Réanimation", Type = TypeSA.SAC },
+                new SA { Numero = "932311", Nom = "Laboratoire", Type = TypeSA.FichierConsoSAMTLabo });
+            Assert.Empty(Controler(Controles[numero], lignes.Select(l => string.Format(l, finess)).ToArray()));
+            Assert.True(new FichierImportSrv().VerifImportToutOk());
+
+            // Un dossier vide choisi à la place du fichier : un simple message d'information
+            Assert.Throws<AramisInfoException>(() => Controles[numero](Directory.CreateDirectory(Etat.EtabEnCours.CheminEtablissement + "vide").FullName));
+        }
+
         /// <summary>Une ligne sans « ; » (CG001) est bloquante : le fichier est refusé, puis accepté sans elle</summary>
         [Theory]
         [InlineData(1, "U1;933311")]
@@ -131,15 +156,10 @@ namespace Quatevia.ENCC.Aramis.Tests
         {
             Preparer((110000100 + numero).ToString(), new SA { Numero = "933311", Nom = "Réanimation", Type = TypeSA.SAC },
                 new SA { Numero = "933211", Nom = "Bloc", Type = TypeSA.SAMTHorsLABO }, new SA { Numero = "932311", Nom = "Laboratoire", Type = TypeSA.FichierConsoSAMTLabo });
-            var controles = new Dictionary<int, Func<string, dsControle>> {
-                { 1, f => new F01_CorrespondanceUMSACSrv().ControleUMSAC(f) }, { 2, f => new F02_DSPSrv().ControlerDSP(f) },
-                { 3, f => new F03_ConsoSAMT_HorsLAboSrv().ControlerConsoCOMMUM(f) }, { 4, f => new F04_ConsoSAMT_LaboSrv().ControleConsoSAMTLabo(f) },
-                { 41, f => new F04_bisSrv().ControlerActesHTN(f) }, { 5, f => new F05_ConsoSAMX_ReaSrv().ControlerConsoSAMXRea(f) },
-                { 6, f => new F06_ConsoSiipsSrv().ControleConsoSiips(f) }, { 10, f => new F0X_FichiersAnnexesSrv().ControleAnnexe(f) } };
 
-            Assert.Equal(new[] { "CG001:" + (lignes.Length + 1) }, Controler(controles[numero], lignes.Concat(new[] { "LIGNE SANS POINT VIRGULE" }).ToArray()));
+            Assert.Equal(new[] { "CG001:" + (lignes.Length + 1) }, Controler(Controles[numero], lignes.Concat(new[] { "LIGNE SANS POINT VIRGULE" }).ToArray()));
             Assert.False(new FichierImportSrv().VerifImportToutOk());
-            Assert.Empty(Controler(controles[numero], lignes));
+            Assert.Empty(Controler(Controles[numero], lignes));
             Assert.True(new FichierImportSrv().VerifImportToutOk());
         }
     }

@@ -38,8 +38,8 @@ namespace Quatevia.ENCC.Aramis.Tests
         [Fact]
         public void F00EnregistreLaCorrespondanceEtMetAJourTRA()
         {
-            string fichier = Preparer("090000001");
-            File.WriteAllLines(fichier, new[] { "090000002;S1;INT1", "090000002;s2;int2" });
+            string fichier = Preparer("090000002");
+            File.WriteAllLines(fichier, new[] { "S1;INT1", "090000002;s2;int2" });
             dsControle ds = new F00_IdentificationSejourSrv().ControleCorrespIdentSejour(fichier);
             Assert.Empty(ds.ERREUR.Rows);
             Assert.Equal(2, Etat.BaseEtab.SelectionCount("SELECT COUNT(*) FROM CORRESP_SEJOUR"));

@@ -37,7 +37,7 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(new[] { "F1-C04:2", "F1-C06:3" }, Erreurs(new F01_CorrespondanceUMSACSrv().ControleUMSAC(fichier)));
             Assert.Null(new SaSrv().RecupererSAParUM("100000001", "U1", true));
 
-            File.WriteAllLines(fichier, new[] { "100000001;U1;931111", "100000001;U2;931112" });
+            File.WriteAllLines(fichier, new[] { "U1;931111", "100000001;U2;931112" });
             Assert.Empty(Erreurs(new F01_CorrespondanceUMSACSrv().ControleUMSAC(fichier)));
             Assert.Equal("Chirurgie", new SaSrv().RecupererSAParUM("100000001", "U2", true).Nom);
             Assert.True(new FichierImportSrv().RecupererFichierImportParId(1).ImportOK);
@@ -48,11 +48,13 @@ namespace Quatevia.ENCC.Aramis.Tests
         {
             Preparer("100000002");
             string fichier = Path.GetTempFileName();
-            File.WriteAllLines(fichier, new[] { "S0001;1;4;931111", "S0002;1;3;931112" });
-            Assert.Equal(new[] { "F2-C06:-1" }, Erreurs(new F02_DSPSrv().ControlerDSP(fichier)));
+            File.WriteAllLines(fichier, new[] { "S0001;1;6;931111", "S0002;1;12;931112" });
+            dsControle ds = new F02_DSPSrv().ControlerDSP(fichier);
+            Assert.Equal(new[] { "F2-C06:-1", "F2-C06:-2" }, Erreurs(ds));
+            Assert.Equal(new[] { "10", "2" }, ds.DATA_RAPPORT.Rows.Cast<DataRow>().Select(r => r["Différence nombre journées/séances"]));
             Assert.False(Etat.BaseEtab.VerificationTableExist(RequeteMCO.TABLE_DSP));
 
-            File.WriteAllLines(fichier, new[] { "S0001;1;4;931111", "S0002;1;2;931112" });
+            File.WriteAllLines(fichier, new[] { "S0001;1;4;931111", "100000002;S0002;1;2;931112" });
             Assert.Empty(Erreurs(new F02_DSPSrv().ControlerDSP(fichier)));
             Assert.Equal(new[] { "100000002;0000000001;1;4;931111", "100000002;0000000002;1;2;931112" },
                 Etat.BaseEtab.Selection(RequeteMCO.SELECT_EXPORT_DSP + " ORDER BY NumSequentiel").Select(l => string.Join(";", l)));

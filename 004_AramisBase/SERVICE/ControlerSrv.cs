@@ -56,12 +56,12 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                         t.Columns.Add(c.ColumnName);
                 rapport[c.ColumnName] = c.ColumnName;
             }
-            foreach (DataRow ligne in r.DonneesRapport.Rows)
+            foreach (DataRowView ligne in r.DonneesRapport.DefaultView)
             {
                 DataRow donnees = ds.DATA_RAPPORT.NewRow();
                 donnees["NUM_RAPPORT"] = r.NumRapport;
                 foreach (DataColumn c in r.DonneesRapport.Columns)
-                    donnees[c.ColumnName] = Convert.ToString(ligne[c]);
+                    donnees[c.ColumnName] = Convert.ToString(ligne.Row[c]);
                 ds.DATA_RAPPORT.Rows.Add(donnees);
             }
         }
