@@ -64,7 +64,7 @@ namespace Quatevia.ENCC.Aramis
                         Aramis app = new Aramis(Quatevia.ENCC.Aramis.Properties.Resources.Menu);
                         Application.Run(app);
                     }
-                    catch (Exception) { }
+                    catch (ObjectDisposedException) { }
                 }
             }
             catch (ObjectDisposedException) { }

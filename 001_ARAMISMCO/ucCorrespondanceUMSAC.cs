@@ -633,9 +633,10 @@ namespace Quatevia.ENCC.Aramis
 
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                AfficherErreur(ex);
+                return;
             }
             finally
             {

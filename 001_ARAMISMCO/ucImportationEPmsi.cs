@@ -285,11 +285,13 @@ namespace Quatevia.ENCC.Aramis
                 chrono.Start();
                 if (_srvSejErrFormat.ListeSejFormat.Count > 0)
                 {
-                    msgErreurFormat frmMsgErr = new msgErreurFormat();
-                    frmMsgErr.CtrlRSS = ctrlDsRSSSejourErrFormat;
-                    this.Cursor = Cursors.Default;
-                    frmMsgErr.ShowDialog();
-                    Cursor.Current = Cursors.WaitCursor;
+                    using (msgErreurFormat frmMsgErr = new msgErreurFormat())
+                    {
+                        frmMsgErr.CtrlRSS = ctrlDsRSSSejourErrFormat;
+                        this.Cursor = Cursors.Default;
+                        frmMsgErr.ShowDialog();
+                        Cursor.Current = Cursors.WaitCursor;
+                    }
                 }              
 
                 dsControle ctrlDsRSSSejDuplicate = _srvSejDoublon.ControleDoublonSejour();
@@ -302,12 +304,14 @@ namespace Quatevia.ENCC.Aramis
                 chrono.Start();
                 if (_srvSejDoublon.ListeSejDoublon.Count > 0)
                 {
-                    msgDoublonSejour frmMsgErr = new msgDoublonSejour();
-                    frmMsgErr.CtrlRSS = ctrlDsRSSSejDuplicate;
-                    frmMsgErr.ListFichierImpact = new List<string>();
-                    this.Cursor = Cursors.Default;
-                    frmMsgErr.ShowDialog();
-                    Cursor.Current = Cursors.WaitCursor;
+                    using (msgDoublonSejour frmMsgErr = new msgDoublonSejour())
+                    {
+                        frmMsgErr.CtrlRSS = ctrlDsRSSSejDuplicate;
+                        frmMsgErr.ListFichierImpact = new List<string>();
+                        this.Cursor = Cursors.Default;
+                        frmMsgErr.ShowDialog();
+                        Cursor.Current = Cursors.WaitCursor;
+                    }
                 }
                 chrono.Reset();
                 chrono.Start();
@@ -320,12 +324,14 @@ namespace Quatevia.ENCC.Aramis
                 chrono.Start();
                 if (rssSrv.ListeSejUmNull.Count > 0)
                 {
-                    msgUm frmMsgErr = new msgUm();
-                    frmMsgErr.CtrlRSS = ctrlRSSMRSSansUM;
-                    frmMsgErr.ListFichierImpact = new List<string>();
-                    this.Cursor = Cursors.Default;
-                    frmMsgErr.ShowDialog();
-                    Cursor.Current = Cursors.WaitCursor;
+                    using (msgUm frmMsgErr = new msgUm())
+                    {
+                        frmMsgErr.CtrlRSS = ctrlRSSMRSSansUM;
+                        frmMsgErr.ListFichierImpact = new List<string>();
+                        this.Cursor = Cursors.Default;
+                        frmMsgErr.ShowDialog();
+                        Cursor.Current = Cursors.WaitCursor;
+                    }
                 }
 
                 Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
@@ -375,14 +381,15 @@ namespace Quatevia.ENCC.Aramis
             FileInfo fichierReportLEG = _legSrv.NomFichierRapport;
             if (fichierReportLEG != null && fichierReportLEG.Exists)
             {
-              new frmReportView()
+              using (frmReportView reportView = new frmReportView()
               {
                 ModuleRapport = frmReportView.Module.LEG,
                 Nomfichierhtml = fichierReportLEG,
                 DataSetXml = _ctrlLEG,
                 NomDataTable = "ERREUR_LEG",
                 TitreFenetre = Message.TITRE_ERREUR_LEG
-              }.ShowDialog();
+              })
+                reportView.ShowDialog();
             }
             else
               MessageEnc.MessageInfo("Information", "Pas de rapport à afficher."); 

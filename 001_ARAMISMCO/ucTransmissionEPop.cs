@@ -266,6 +266,10 @@ namespace Quatevia.ENCC.Aramis
                     {
                         epInfo.Periode = 6;
                     }
+                    else
+                    {
+                        epInfo.Periode = periode.Mois;
+                    }
                     GetInfoPMSI infoPmsi = this._srvImporter.ChargerInfoPMSI_Etablissement(geo.FinessGeo, epInfo);
                     if (geo.SignaturePmsi == infoPmsi.SignatureArchive)
                         continue;
