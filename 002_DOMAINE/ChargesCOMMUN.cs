@@ -51,8 +51,8 @@ namespace Quatevia.ENCC.Aramis.DOMAINE
 
                 if (!_triAsc)
                 {
-                    if (retour == -1) retour = 1;
-                    else if (retour == 1) retour = -1;
+                    if (retour < 0) retour = 1;
+                    else if (retour > 0) retour = -1;
                 }
                 return retour;
             }
