@@ -34,8 +34,12 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(new[] { "931111  -  Médecine", "932111  -  Réanimation", "933111  -  Bloc" }, sa.Select(s => s.CodeNomSA));
             Assert.Equal(new[] { "931111", "932111" }, new SaSrv().RecupererSAParType(TypeSA.SAConventionnelle).Select(s => s.Numero));
 
-            File.WriteAllText(fichier, "FINESS;020000001\nINCONNU;1");
+            // Un fichier refusé ne change rien à l'établissement en cours
+            File.WriteAllText(fichier, "FINESS;020000001;Autre nom\nSTATUT;DG\nPARTICIPATION;0\nINCONNU;1");
             Assert.Throws<AramisException>(() => new ImporterSrv().ImportArcanH(fichier));
+            Assert.Equal("Centre hospitalier de test", Etat.EtabEnCours.RaisonSociale);
+            Assert.Equal(Statut.eOqnCE, Etat.EtabEnCours.Statut);
+            Assert.True(Etat.EtabEnCours.ParticipationEnc);
         }
     }
 }

@@ -25,6 +25,9 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 List<EtablissementGeo> listeGeo = new List<EtablissementGeo>();
                 List<SA> listeSA = new List<SA>();
                 string finess = null;
+                string raisonSociale = etab.RaisonSociale;
+                Statut statut = etab.Statut;
+                bool participation = etab.ParticipationEnc;
                 int numLigne = 0;
                 foreach (string ligne in File.ReadAllLines(cheminFichier, Encoding.UTF8))
                 {
@@ -38,13 +41,13 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                     {
                         case "FINESS":
                             finess = champs[1];
-                            etab.RaisonSociale = champs.Length > 2 ? champs[2] : string.Empty;
+                            raisonSociale = champs.Length > 2 ? champs[2] : string.Empty;
                             break;
                         case "STATUT":
-                            etab.Statut = champs[1].ToUpper() == "DG" ? Statut.DG : Statut.eOqnCE;
+                            statut = champs[1].ToUpper() == "DG" ? Statut.DG : Statut.eOqnCE;
                             break;
                         case "PARTICIPATION":
-                            etab.ParticipationEnc = champs[1] == "1";
+                            participation = champs[1] == "1";
                             break;
                         case "GEO":
                             listeGeo.Add(etab.ObtenirEtabGeo(champs[1]) ?? new EtablissementGeo(champs[1]));
@@ -59,6 +62,9 @@ namespace Quatevia.ENCC.AramisBase.SERVICE
                 if (string.IsNullOrEmpty(finess) || listeGeo.Count == 0)
                     throw new FormatException("Le fichier ne contient pas de ligne FINESS et GEO");
                 etab.FINESS = finess;
+                etab.RaisonSociale = raisonSociale;
+                etab.Statut = statut;
+                etab.ParticipationEnc = participation;
                 etab.ListEtabGeo = listeGeo;
                 etab.FichierParam = cheminFichier;
                 Etat.EtabEnCours = etab;
