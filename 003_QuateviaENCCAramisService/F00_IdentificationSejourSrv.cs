@@ -198,6 +198,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception ex)
             {
+                erreur = true;
                 throw new AramisBase.Common.AramisException(ex, "ControleCorrespIdentSejour");
             }
             finally

@@ -132,6 +132,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception e)
             {
+                bControleBloquant = true;
                 throw new AramisException(e, "ControleUMSAC");
             }
             finally
@@ -378,6 +379,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception ex)
             {
+                bErreur = true;
                 throw new AramisException(ex, "ControleSaisieManuelle");
             }
             finally

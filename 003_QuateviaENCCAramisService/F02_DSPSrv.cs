@@ -233,6 +233,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception e)
             {
+                err = true;
                 throw new AramisException(e, "ControlerDSP");
             }
             finally

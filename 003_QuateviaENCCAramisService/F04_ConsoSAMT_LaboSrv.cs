@@ -180,6 +180,7 @@ namespace Quatevia.ENCC.Aramis.Service
             { erreurBloquante = true; }
             catch (Exception e)
             {
+                erreurBloquante = true;
                 throw new AramisException(e, "ControleConsoSAMTLabo");
             }
             finally

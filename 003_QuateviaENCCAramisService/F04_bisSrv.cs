@@ -73,7 +73,7 @@ namespace Quatevia.ENCC.Aramis.Service
                 }
             }
             catch (ControlerSrv.AnnulationImportException) { controleIncorrect = true; }
-            catch (Exception ex) { throw new AramisException(ex, "ControlerActesHTN"); }
+            catch (Exception ex) { controleIncorrect = true; throw new AramisException(ex, "ControlerActesHTN"); }
             finally
             {
                 EnregistrerDsControl(_dsControl, controleIncorrect, Nbligne, nomFicDetailErreurs);

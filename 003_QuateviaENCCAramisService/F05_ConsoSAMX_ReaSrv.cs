@@ -146,6 +146,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception ex)
             {
+                _erreurbloquante = true;
                 throw new AramisException(ex, "ControlerConsoSAMXRea");
             }
             finally

@@ -75,6 +75,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (System.Exception e)
             {
+                erreurIrredecible = true;
                 throw new AramisException(e, "ControlerChargesCOMMUN");
             }
             finally

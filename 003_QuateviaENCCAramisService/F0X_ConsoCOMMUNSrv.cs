@@ -149,6 +149,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (System.Exception e)
             {
+                erreurIrredecible = true;
                 throw new AramisException(e, "ControlerConsoCOMMUM");
             }
             finally

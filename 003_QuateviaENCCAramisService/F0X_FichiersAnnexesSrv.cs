@@ -88,6 +88,7 @@ namespace Quatevia.ENCC.Aramis.Service
             }
             catch (Exception ex)
             {
+                erreurBloquante = true;
                 throw new AramisException(ex, "ControleAnnexe");
             }
             finally

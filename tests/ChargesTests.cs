@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using Quatevia.ENCC.Aramis.Service;
+using Quatevia.ENCC.AramisBase.Common;
 using Quatevia.ENCC.AramisBase.DOMAINE;
 using Quatevia.ENCC.AramisBase.SERVICE;
 using Xunit;
@@ -69,6 +70,12 @@ namespace Quatevia.ENCC.Aramis.Tests
             File.WriteAllLines(fichier, new[] { "S0001;01;02;;01;03" });
             Assert.Equal("", Erreurs(new F0X_FichiersAnnexesSrv().ControleAnnexe(fichier)));
             Assert.Equal("120000010;S0001;01;02;;01;03", string.Join(";", Etat.BaseEtab.Selection(RequeteMCO.SELECT_EXPORT_INFOPROG).Single()));
+
+            // Un contrôle interrompu par une erreur (aucune identification des séjours, comme après un nouvel import PMSI) n'est pas un import réussi
+            Etat.EtabEnCours.IdentSej = TypeIdentSejour.AUCUN;
+            FichierEntreeMCOSrv.SupprimerDonneesFichierEntree(EnumEtape.ImportationDonneesPMSI);
+            Assert.Throws<AramisException>(() => new F0X_FichiersAnnexesSrv().ControleAnnexe(fichier));
+            Assert.False(new FichierImportSrv().RecupererFichierImportParId(10).ImportOK);
         }
     }
 }
