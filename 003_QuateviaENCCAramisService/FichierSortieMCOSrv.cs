@@ -164,7 +164,7 @@ namespace Quatevia.ENCC.Aramis.Service
                     foreach (EtablissementGeo etabGeo in Etat.EtabEnCours.ListEtabGeo)
                         foreach (System.IO.FileInfo fil in listefile)
                             if (fil.Name.StartsWith(etabGeo.FinessGeo) && fil.Name.EndsWith(extensionFic))
-                                toConcat.Add(cheminEtabPMSI + fil);
+                                toConcat.Add(fil.FullName);
                     DateTime dt1 = DateTime.Now;
                     if (listefile.Count() == 0)
                         creeFichierVide(nomFichierSortie);

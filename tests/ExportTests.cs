@@ -46,6 +46,10 @@ namespace Quatevia.ENCC.Aramis.Tests
             Assert.Equal(new[] { "130000001;0000000001;1;4;931111;;U1" }, File.ReadAllLines(pref + "dsp"));
             Assert.Equal("M12 2016;" + Application.ProductVersion + ";SIGNATURE;3;2;", File.ReadAllLines(pref + "verpmsi")[1]);
             Assert.Equal(pref + "etabgeo", fichiers[23]);
+
+            // Etablissement multi-FINESS : les RSA de ses sites mis bout à bout
+            etab.ListEtabGeo.Add(new EtablissementGeo("130000002"));
+            Assert.Equal(File.ReadAllLines(pref + "rsa_enc"), File.ReadAllLines(new FichierSortieMCOSrv().GenererFichierPMSI(".rsa", pref + "rsa_multi")));
         }
     }
 }
