@@ -14,8 +14,12 @@ namespace Quatevia.ENCC.Aramis.Tests
         public void ImportArcanHRemplitEtablissementEtSA()
         {
             EtabTest.Nouveau("020000001");
-            Etat.EtabEnCours = null;
+            Etat.EtabEnCours = new Etablissement();
             string fichier = Path.GetTempFileName();
+            // Sur un nouveau poste, l'établissement créé par l'écran s'enregistre après un fichier refusé
+            File.WriteAllText(fichier, "FINESS;020000001\nXYZ;1");
+            Assert.Throws<AramisException>(() => new ImporterSrv().ImportArcanH(fichier));
+            new EtablissementSrv().Enregistrer(Etat.EtabEnCours);
             File.WriteAllLines(fichier, new[] {
                 "FINESS;020000001;Centre hospitalier de test", "STATUT;OQN", "PARTICIPATION;1",
                 "GEO;020000002", "GEO;020000003", "",

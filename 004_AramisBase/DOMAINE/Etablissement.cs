@@ -12,6 +12,7 @@ namespace Quatevia.ENCC.AramisBase.DOMAINE
         {
             ListEtabGeo = new List<EtablissementGeo>();
             Annee = Etat.ANNEE_EN_COURS.ToString();
+            Statut = Statut.DG;
             FichierParam = string.Empty;
             RepImportPMSI = string.Empty;
             RepSauvegarde = string.Empty;
